@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Doozy.Integrations.Playmaker
+{
+    /// <summary>
+    /// Empty component with no fields or behaviour.
+    /// </summary>
+    public class PlaymakerEventDispatcher : UnityEngine.MonoBehaviour
+    {
+    }
+}

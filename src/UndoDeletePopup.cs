@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class UndoDeletePopup : MonoBehaviour
+{
+    public void AbbrechenClick()
+    {
+        DALSALINConstant.DoBestPosDelUndo = true;
+    }
+}
