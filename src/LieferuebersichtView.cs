@@ -376,7 +376,7 @@ public class LieferuebersichtView : MonoBehaviour
         if (p_bestMenge != 0 || p_KKMenge != 0 || p_retourMenge != 0 || p_eliefMenge != 0)
         {
             GameObject obj = Instantiate(ContentPositionPrefab, ContentList);
-            obj.GetComponent<ContentLieferUbHolder>().SetData(p_title, p_bestMenge,p_KKMenge, p_retourMenge,p_eliefMenge, p_grp_id);
+            obj.GetComponent<ContentLieferUbHolder>().SetData(p_title, p_bestMenge,p_KKMenge, p_retourMenge,p_eliefMenge, p_grp_id, false);
         }
     }
 

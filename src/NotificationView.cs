@@ -82,7 +82,7 @@ public class NotificationView : MonoBehaviour {
 
         ViewManager.Instance.NotificationKopfView.Show();
         ViewManager.Instance.HauptMenuView.Hide();
-        DbManager.Instance.getNotification();
+        DbManager.Instance.getNotification(true);
     }
     public void OpenFeedBacksClick()
     {
@@ -97,7 +97,7 @@ public class NotificationView : MonoBehaviour {
 
         ViewManager.Instance.NotificationKopfView.Show();
         ViewManager.Instance.EinstellungView.Hide();
-        DbManager.Instance.getNotification();
+        DbManager.Instance.getNotification(true);
     }
 
 
@@ -115,7 +115,7 @@ public class NotificationView : MonoBehaviour {
         ViewManager.Instance.NotificationKopfView.Show();
         ViewManager.Instance.EinstellungView.Hide();
 
-        DbManager.Instance.getNotificationZurApp();
+        DbManager.Instance.getNotificationZurApp(true);
     }
 
 

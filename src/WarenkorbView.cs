@@ -173,7 +173,7 @@ public class WarenkorbView : MonoBehaviour
         // allowed; otherwise Lab_info0 shows the status name instead.
         if(p_bewegung.GetBeweKopf() != null)
         {
-            if(p_bewegung.GetBeweKopf().Status != (int)DALSALINConstant.BeweStatus.InBearbeitung || p_bewegung.checkEingabeErlaubt() == false)
+            if(p_bewegung.GetBeweKopf().Status != (int)DALSALINConstant.BeweStatus.InBearbeitung || p_bewegung.checkEingabeErlaubt(false) == false)
             {
                 Button_freigabe.gameObject.SetActive(false);
                 Lab_info0.gameObject.SetActive(true);
