@@ -31,15 +31,18 @@ namespace App.Tests
         /// <summary>A new start of the app (the app's files and settings stay).</summary>
         protected void BuildScene()
         {
-            ResetStatics(typeof(DALSALINConstant));
+            foreach (KeyValuePair<FieldInfo, object> f in s_initialStatics) f.Key.SetValue(null, f.Value);
             Scene.Build(m_dataPath);
         }
 
-        static void ResetStatics(Type p_type)
+        /// <summary>The process-wide state of DALSALINConstant as the app starts with it.</summary>
+        static readonly Dictionary<FieldInfo, object> s_initialStatics = new Dictionary<FieldInfo, object>();
+
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void KeepInitialStatics()
         {
-            foreach (FieldInfo f in p_type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-            p_type.TypeInitializer?.Invoke(null, null);
+            foreach (FieldInfo f in typeof(DALSALINConstant).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (!f.IsLiteral && !f.IsInitOnly) s_initialStatics[f] = f.GetValue(null);
         }
 
         public void Dispose()
