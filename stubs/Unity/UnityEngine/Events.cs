@@ -1,6 +1,6 @@
 // Stand-in of UnityEngine.Events, written from the app's calls. Listeners added in code are
 // runtime listeners; the scene's wiring is kept as persistent calls (target and method name),
-// which Instantiate points at the clone's components, as Unity does.
+// which Instantiate points (with object arguments) at the clone's components, as Unity does.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,7 +41,7 @@ namespace UnityEngine.Events
                 {
                     Target = p_map.TryGetValue(c.Target, out Object t) ? t : c.Target,
                     Method = c.Method,
-                    Arguments = c.Arguments
+                    Arguments = c.Arguments.Select(a => a is Object o && p_map.TryGetValue(o, out Object m) ? m : a).ToArray()
                 });
             return l_copy;
         }
