@@ -210,7 +210,7 @@ public class ArtikelFilterView : MonoBehaviour
                     {
                         foreach (ArtikelFilterContent content2 in p_list)
                         {
-                            if (content2.Function == 3 && content2.Value == Utils.StringParse(content.Value))
+                            if (content2.Function == 3 && content2.Value == Utils.StringParse(content.Value) && content2.Detail == content.Detail)
                             {
                                 isChecked = true;
                                 break;
@@ -421,7 +421,7 @@ public class ArtikelFilterView : MonoBehaviour
                     }
                     else if (m_attribut_visible && t.GetComponent<ContentArtAttributHolder>() != null)
                     {
-                        t.gameObject.SetActive(m_attribut_visible);
+                        t.gameObject.SetActive(false);
                     }
                     else if (t.GetComponent<ContentArtikelLiefertagFilter>() != null)
                     {
@@ -505,7 +505,7 @@ public class ArtikelFilterView : MonoBehaviour
         {
             for (int i = 0; i < m_list.Count; i++)
             {
-                if (m_list[i].Function == 3 && m_list[i].Value == p_obj.GetComponent<ContentArtAttributHolder>().ID)
+                if (m_list[i].Function == 3 && m_list[i].Value == p_obj.GetComponent<ContentArtAttributHolder>().ID && m_list[i].Detail == p_obj.GetComponent<ContentArtAttributHolder>().Detail)
                 {
                     m_list.RemoveAt(i);
                 }

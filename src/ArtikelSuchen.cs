@@ -493,6 +493,7 @@ public class ArtikelSuchen : MonoBehaviour
                             else if (m_filter_list[j].Function == 4)
                             {
                                 lieftag = true;
+                                liefTagFound = false;
 
                                 int day = Utils.IntParse(m_filter_list[j].Value.Replace("t", ""));
 

@@ -20,15 +20,29 @@ namespace DDebug { internal static class NamespaceMarker { } }
 
 namespace Doozy.Engine.UI
 {
-    /// <summary>A screen: Show and Hide only switch its visibility; its object stays active.</summary>
+    /// <summary>
+    /// A screen: Show and Hide only switch its visibility; its object stays active. An animated Show
+    /// is "showing" for the rest of the frame: IsVisible turns true at its end, as after Doozy's animation.
+    /// </summary>
     public class UIView : UIBehaviour
     {
         [SerializeField] bool m_visible;
+        bool m_showing;
 
         public bool IsVisible { get { return m_visible; } }
 
-        public void Show(bool instantAction = false) { m_visible = true; }
-        public void Hide(bool instantAction = false) { m_visible = false; }
+        public void Show(bool instantAction = false)
+        {
+            if (instantAction) m_visible = true;
+            else if (!m_visible) m_showing = true;
+        }
+        public void Hide(bool instantAction = false) { m_visible = false; m_showing = false; }
+
+        void LateUpdate()
+        {
+            if (m_showing) m_visible = true;
+            m_showing = false;
+        }
     }
 
     public class UIButton : UIBehaviour
