@@ -557,6 +557,8 @@ public class FavoriteKopfView : MonoBehaviour
         else
         {
             Title.text = "Favoritenliste";
+            FavoriteSortButton.gameObject.SetActive(true);
+            AddNewFavorite.gameObject.SetActive(true);
         }
         ViewManager.Instance.HauptMenuView.Hide(false);
         ViewManager.Instance.FavoriteKopfView.Show(false);

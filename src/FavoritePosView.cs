@@ -182,10 +182,7 @@ public class FavoritePosView : MonoBehaviour
         m_kopf = p_kopf;
 
         // FBEST lists get no add button.
-        if (m_typ == "FBEST" )
-        {
-            AddPosButton.gameObject.SetActive(false);
-        }
+        AddPosButton.gameObject.SetActive(m_typ != "FBEST");
 
         ViewManager.Instance.FavoritePosView.Show(false);
         ViewManager.Instance.FavoriteKopfView.Hide(false);
