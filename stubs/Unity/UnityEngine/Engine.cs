@@ -225,6 +225,7 @@ namespace UnityEngine
         internal static GameObject Clone(GameObject p_source, Transform p_parent, Dictionary<Object, Object> p_map)
         {
             var l_pairs = new List<(Component, Component)>();
+            FillTree(p_source);
             GameObject l_clone = CloneTree(p_source, p_map, l_pairs);
             l_clone.name = p_source.name + "(Clone)";
             foreach ((Component l_from, Component l_to) in l_pairs) CopySerializedFields(l_from, l_to, p_map);
@@ -236,6 +237,13 @@ namespace UnityEngine
                     s_behaviours.Add(l_mb);
             if (l_clone.activeInHierarchy) HierarchyActiveChanged(l_clone, true);
             return l_clone;
+        }
+
+        /// <summary>A prefab's references exist before it is cloned, so a clone made under an inactive parent has them too.</summary>
+        static void FillTree(GameObject p_go)
+        {
+            foreach (MonoBehaviour l_mb in p_go.m_components.OfType<MonoBehaviour>().Where(m => !m.m_awoken).ToList()) FillSerializedFields(l_mb);
+            foreach (Transform l_child in p_go.transform.m_children.ToList()) FillTree(l_child.gameObject);
         }
 
         static GameObject CloneTree(GameObject p_source, Dictionary<Object, Object> p_map, List<(Component, Component)> p_pairs)
