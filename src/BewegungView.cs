@@ -682,6 +682,7 @@ public class BewegungView : MonoBehaviour {
         if(l_retval == true && m_bewe_id.IndexOf("RET") > -1) {
 
             if(m_bestKopf != null && m_bestKopf.ConnectStatus == 2) {
+                l_retval = false;
                 if(p_showMeld) {
                     Utils.ShowMeldung("Die Retoure ist gesperrt!", "Eine Retourenerfassung ist nicht mehr möglich. Bitte setzen Sie sich mit ihrem Lieferanten in Verbindung.");
                 }
