@@ -134,6 +134,7 @@ public class EinstellungView : MonoBehaviour
             {
                 Destroy(child.gameObject);
             }
+            m_listVisible.Clear();
 
             CreateHeaderContent(0, "Mein Konto", "user");
             createContentUser();

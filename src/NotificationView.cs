@@ -51,7 +51,6 @@ public class NotificationView : MonoBehaviour {
 
                 m_list[m_undo_index].GetComponent<ContentNotifKopfHolder>().ContentPanel.gameObject.SetActive(true);
                 m_list[m_undo_index].GetComponent<ContentNotifKopfHolder>().getNofif().KzGeloescht = false;
-                m_list[m_undo_index].GetComponent<ContentNotifKopfHolder>().getNofif().KzImport = true;
                 if (m_list[m_undo_index].GetComponent<ContentNotifKopfHolder>().getNofif().KzGelesen == false)
                 {
                     DALSALINConstant.AnzahlUngelesenNotif += 1;
@@ -79,6 +78,7 @@ public class NotificationView : MonoBehaviour {
         m_filter = "";
         Lab_Filter.text = "";
         m_feedbacks = false;
+        FilterButton.gameObject.SetActive(true);
 
         ViewManager.Instance.NotificationKopfView.Show();
         ViewManager.Instance.HauptMenuView.Hide();
@@ -126,14 +126,14 @@ public class NotificationView : MonoBehaviour {
         {
             List<Notification> l_list = new List<Notification>();
 
-            if (m_list != null)
+            if (m_listNotif != null)
             {
-                for (int i = 0; i < m_list.Count; i++)
+                foreach (Notification l_notif in m_listNotif)
                 {
-                    if (!m_list[i].GetComponent<ContentNotifKopfHolder>().getNofif().KzImport)
+                    if (!l_notif.KzImport)
                     {
-                        m_list[i].GetComponent<ContentNotifKopfHolder>().getNofif().LA_Datum = DateTime.Now.ToShortDateString();
-                        l_list.Add(m_list[i].GetComponent<ContentNotifKopfHolder>().getNofif());
+                        l_notif.LA_Datum = DateTime.Now.ToShortDateString();
+                        l_list.Add(l_notif);
                     }
                 }
             }
