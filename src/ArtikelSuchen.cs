@@ -167,7 +167,7 @@ public class ArtikelSuchen : MonoBehaviour
             int i = 0;
             foreach (var item in artList)
             {
-                m_list[i].ContentPanel.GetComponent<ContentArtikelHolder>().SetData(item.Id.ToString(), "ART", item.Id, item.Bezeichnung, 0, item.Versandeinheit, item.Preis, "", m_index, item.Verkaufsgewicht, "", 0, 0);
+                m_list[i].ContentPanel.GetComponent<ContentArtikelHolder>().SetData(item.Id.ToString(), "ART", item.Id, item.Bezeichnung, 0, item.Versandeinheit, item.Preis, "", i, item.Verkaufsgewicht, "", 0, 0);
                 m_list[i].Art = item;
                 i++;
             }

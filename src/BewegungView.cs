@@ -1556,18 +1556,18 @@ public class BewegungView : MonoBehaviour {
             } else {
                 ScrollView.GetComponent<RectTransform>().offsetMax = new Vector3(ScrollView.GetComponent<RectTransform>().offsetMax.x, -375, 0);
             }
-        } else if(m_bestellLimit < DateTime.Today && m_bewe_id == "BEST") {
+        } else if(m_bestellLimit == new DateTime(1900, 1, 1) && m_bewe_id == "BEST") {
             Info.gameObject.SetActive(true);
-            Info.text = "Der Bestellfrist ist abgelaufen.";
+            Info.text = "Bestellung ist für " + m_datum.ToShortDateString() + " nicht möglich.";
             if(m_isQuickInputVisible) {
                 ScrollView.GetComponent<RectTransform>().offsetMax = new Vector3(ScrollView.GetComponent<RectTransform>().offsetMax.x, -575, 0);
                 m_quickInput.GetComponent<RectTransform>().anchoredPosition = new Vector3(ScrollView.GetComponent<RectTransform>().anchoredPosition.x, -375, 0);
             } else {
                 ScrollView.GetComponent<RectTransform>().offsetMax = new Vector3(ScrollView.GetComponent<RectTransform>().offsetMax.x, -375, 0);
             }
-        } else if(m_bestellLimit == new DateTime(1900, 1, 1) && m_bewe_id == "BEST") {
+        } else if(m_bestellLimit < DateTime.Today && m_bewe_id == "BEST") {
             Info.gameObject.SetActive(true);
-            Info.text = "Bestellung ist für " + m_datum.ToShortDateString() + " nicht möglich.";
+            Info.text = "Der Bestellfrist ist abgelaufen.";
             if(m_isQuickInputVisible) {
                 ScrollView.GetComponent<RectTransform>().offsetMax = new Vector3(ScrollView.GetComponent<RectTransform>().offsetMax.x, -575, 0);
                 m_quickInput.GetComponent<RectTransform>().anchoredPosition = new Vector3(ScrollView.GetComponent<RectTransform>().anchoredPosition.x, -375, 0);
