@@ -29,12 +29,17 @@ public static class Utils
     private static readonly byte[] m_iv = Encoding.UTF8.GetBytes("BackBest-IV-0001");
 
     /// <summary>
-    /// Reads a German number ("1.234,5"); empty, null or unreadable text gives 0.
+    /// Reads a German number ("1.234,5"); empty, null or unreadable text gives 0. A point after the
+    /// last comma that is not followed by a group of three digits is the decimal point of the
+    /// device's own format ("2.90"), which QuickInput reads back.
     /// </summary>
     public static decimal DecimalParse(string p_text)
     {
         decimal l_wert;
-        if (decimal.TryParse(p_text, NumberStyles.Number, m_de, out l_wert))
+        int l_punkt = p_text == null ? -1 : p_text.LastIndexOf('.');
+        int l_komma = p_text == null ? -1 : p_text.LastIndexOf(',');
+        bool l_dezimalPunkt = l_punkt > l_komma && (l_komma >= 0 || p_text.Length - l_punkt != 4);
+        if (decimal.TryParse(p_text, NumberStyles.Number, l_dezimalPunkt ? CultureInfo.InvariantCulture : m_de, out l_wert))
         {
             return l_wert;
         }

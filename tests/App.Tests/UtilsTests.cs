@@ -56,6 +56,9 @@ namespace App.Tests
                 // BewegungView checks the sign of a formatted negative quantity.
                 Assert.True(Utils.DecimalParse(Utils.FormatNumber(-4m)) < 0);
                 Assert.Equal(1234.5m, Utils.DecimalParse("1.234,5"));
+                // QuickInput reads back a price the device wrote in its own number format.
+                Assert.Equal(2.9m, Utils.DecimalParse(2.9m.ToString("N2")));
+                Assert.Equal(1234.5m, Utils.DecimalParse("1,234.50"));
             });
         }
 
