@@ -39,8 +39,6 @@ namespace UnityEngine
             frameCount = 0;
         }
 
-        public static IEnumerable<GameObject> Roots { get { return s_roots.ToList(); } }
-
         /// <summary>Every object of the scene, depth first, in sibling order.</summary>
         public static IEnumerable<GameObject> AllObjects()
         {
