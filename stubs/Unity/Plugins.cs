@@ -1,7 +1,9 @@
 // Stand-ins of the app's Unity plug-ins, written from the app's calls: AdvancedInputField (an input
 // field), UniWebView (a web view: a renderer, so it only records the address and reports the page
 // finished), HybridWebSocket (a real WebSocket client over System.Net.WebSockets, raising its
-// events off the main thread as the plug-in does), the main-thread dispatcher that runs queued
+// events off the main thread as the plug-in does; a socket connects only after the one created
+// before it has closed, so the server gets the app's requests one at a time, in the order the app
+// sends them), the main-thread dispatcher that runs queued
 // actions in Update, and the device plug-in's dark-mode query.
 using System;
 using System.Collections.Generic;
@@ -104,6 +106,8 @@ namespace HybridWebSocket
     public class WebSocket
     {
         static int s_pending;
+        static Task s_last = Task.CompletedTask;
+        static readonly object s_order = new object();
         readonly Uri m_uri;
         readonly ClientWebSocket m_socket = new ClientWebSocket();
 
@@ -117,12 +121,13 @@ namespace HybridWebSocket
 
         internal WebSocket(string p_url) { m_uri = new Uri(p_url); }
 
-        /// <summary>Only ws:// and wss:// addresses are accepted; the events come from a background thread.</summary>
+        /// <summary>Only ws:// and wss:// addresses are accepted; the events come from a background thread,
+        /// once every socket created before this one has closed.</summary>
         public void Connect()
         {
             if (m_uri.Scheme != "ws" && m_uri.Scheme != "wss") throw new ArgumentException("Unsupported scheme: " + m_uri.Scheme);
             Interlocked.Increment(ref s_pending);
-            Task.Run(Run);
+            lock (s_order) s_last = s_last.ContinueWith(_ => Run(), TaskScheduler.Default).Unwrap();
         }
 
         async Task Run()

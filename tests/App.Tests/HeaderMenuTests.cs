@@ -245,14 +245,18 @@ namespace App.Tests
             Assert.Equal("popup QuickInfo: Favoritenliste wurde erfolgreich erstellt", LastPopup);
             Assert.DoesNotContain("popup NewFavorite", Screen);
 
+            // The list's total, read back from the server, is the sum of its positions.
             Do("tap BewegungView.OnMainClick", "tap FavoriteKopfView.showFavorite FAV");
-            Assert.Contains("Bezeichnung: \"Samstagsbestellung\"", Screen);
+            Assert.Contains("Bezeichnung: \"Samstagsbestellung\" Menge: \"55\"", Flat(Screen));
             Do("click ContentFavoriteKopfHolder#2.Button");
             string l_screen = Flat(Screen);
             Assert.Contains("== view FavoritePosView ==", l_screen);
             Assert.Contains("Art_id: \"104\" Bezeichnung: \"Rumkugel\" Menge: \"15\"", l_screen);
             Assert.Contains("Art_id: \"101\" Bezeichnung: \"Weizenbrötchen\" Menge: \"40\"", l_screen);
-            Assert.Equal("Samstagsbestellung", Store.Get(Stored(s => s.FFMengeKopf, k => Store.Get(k, "ID") == "FAV-1001-K-3"), "Bezeichnung"));
+            JObject l_kopf = Stored(s => s.FFMengeKopf, k => Store.Get(k, "ID") == "FAV-1001-K-3");
+            Assert.Equal("Samstagsbestellung", Store.Get(l_kopf, "Bezeichnung"));
+            lock (Server.Store.Sync)
+                Assert.Equal(Server.Store.FFMengePos.Where(p => Store.Get(p, "ID").StartsWith("FAV-1001-K-3-")).Sum(p => decimal.Parse(Store.Get(p, "Menge"))), decimal.Parse(Store.Get(l_kopf, "Gesamtmenge")));
         }
 
         [Fact]

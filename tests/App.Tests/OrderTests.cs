@@ -61,6 +61,11 @@ namespace App.Tests
                 Do(b[2]);
                 Assert.Contains("== view MainMenuView ==", Screen);
             }
+            // Back from a corrected delivery notice, the menu counts it: the save reaches the server first.
+            Assert.DoesNotContain("Anzahl_elief_text", Screen);
+            Do("click MainMenuView.EliefButton");
+            Do("click " + Row(101) + ".Button", "type " + Row(101) + ".Input 18", "click " + Row(101) + ".BestellButton", "tap BewegungView.OnMainClick");
+            Assert.Contains("Anzahl_elief_text: \"1\"", Screen);
             Do("press Abmelden");
             Assert.Contains("== view LoginView ==", Screen);
         }
