@@ -68,6 +68,7 @@ public class QuickInput : MonoBehaviour
         if (!Utils.IsnullOrEmpty(Artikel.Text))
         {
             bool oneFounded = false;
+            m_inBestPos = false;
 
             if(BewegungView.Instance.BestPosition != null)
             {
@@ -126,7 +127,7 @@ public class QuickInput : MonoBehaviour
                     {
                         foreach (ArtikelSperre sperre in art.ListSperre)
                         {
-                            if (Utils.DateTimeParse(sperre.gilt_ab) <= DateTime.Today && Utils.DateTimeParse(sperre.gilt_bis) >= DateTime.Today)
+                            if (Utils.DateTimeParse(sperre.gilt_ab) <= BewegungView.Instance.getDatum() && Utils.DateTimeParse(sperre.gilt_bis) >= BewegungView.Instance.getDatum())
                             {
                                 check = false;
                                 Utils.ShowMeldung("", $"Der Artikel {Artikel.Text} ist bis {sperre.gilt_bis} gesperrt!", true);

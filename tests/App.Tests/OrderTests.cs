@@ -327,6 +327,26 @@ namespace App.Tests
         }
 
         [Fact]
+        public void Slip_quick_input_adds_an_article_typed_over_a_position_and_checks_blocks_on_the_orders_day()
+        {
+            OpenOrder();
+            Do("tap BewegungView.QuickAddPosClick", "type QuickInput.Artikel 104");
+            Assert.Equal("15", Player.Find<QuickInput>().Menge.Text);
+            Do("type QuickInput.Artikel 102", "type QuickInput.Menge 3", "tap QuickInput.bestellClick");
+            Assert.Contains("Gesamtmenge: \"58\"", Screen);
+            Do("tap BewegungView.OnMainClick");
+            Assert.Equal(3m, (decimal)Pos(1, 102)["Menge"]);
+            Assert.Equal(15m, (decimal)Pos(1, 104)["Menge"]);
+
+            // Laugenbrezel 103 is blocked from T+2 to T+4, not today; the empty order first offers a favourite list.
+            Do("click MainMenuView.BestButton", "tap BewegungView.NextClick", "tap BewegungView.NextClick", "tap BewegungView.NextClick",
+               "tap BewegungView.QuickAddPosClick", "press Nein", "type QuickInput.Artikel 103");
+            Assert.Equal("popup Meldung: Der Artikel 103 ist bis " + Day(4) + " gesperrt!", LastPopup);
+            Do("press OK");
+            Assert.Equal("", Player.Find<QuickInput>().Artikel.Text);
+        }
+
+        [Fact]
         public void Slip_keys_act_on_the_open_search_row_after_the_sort_order_changed()
         {
             OpenOrder();
