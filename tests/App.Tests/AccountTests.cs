@@ -55,6 +55,9 @@ namespace App.Tests
             Do("swipe LoginAuswahlHolder#0.Button");
             Assert.DoesNotContain("Café Sonnenschein", Screen);
             Assert.Equal("[]", File.ReadAllText(l_datei));
+            // The popup has no cancel button: the phone's back button closes it.
+            Do("key Escape");
+            Assert.DoesNotContain("popup LoginAuswahl", Screen);
         }
 
         [Fact]

@@ -19,10 +19,10 @@ namespace App.Tests
             Login();
             Do("tap FavoriteKopfView.showFavorite FAV",
                "tap FavoriteKopfView.addNewFavoriteClick", "type NeuFavorite.Name Sonntag", "press Erstellen",
-               "click SwipeToDelete#0.Button2", "tap PosOptions.RenameFavoriteClick");
+               "click SwipeToDelete#0.Button2", "press Umbenennen");
             Assert.StartsWith("popup NewFavorite: Favoritenliste Wochentags Umbenennen", LastPopup);
             Do("type NeuFavorite.Name Werktags", "press Umbenennen",
-               "click SwipeToDelete#1.Button2", "tap PosOptions.KopieFavoriteClick", "type NeuFavorite.Name Kopie", "press Erstellen");
+               "click SwipeToDelete#1.Button2", "press Kopieren", "type NeuFavorite.Name Kopie", "press Erstellen");
             Assert.Equal("popup QuickInfo: Favoritenliste wurde erfolgreich erstellt", LastPopup);
             InOrder(Screen, "\"Werktags\"", "\"Wochenende\"", "\"Sonntag\"", "\"Kopie\"");
 
@@ -30,11 +30,13 @@ namespace App.Tests
             Do("tap FavoriteKopfView.FavoriteSortClick", "drag ContentFavoriteKopfHolder#3 450", "tap FavoriteKopfView.FavoriteSortClick");
             Assert.Equal("0", Stored(s => s.FFMengeKopf, k => Store.Get(k, "ID") == "FAV-1001-K-4").Value<string>("sequenz"));
 
-            // Delete with undo; the server delete waits for leaving the view.
-            Do("swipe ContentFavoriteKopfHolder#2.Button", "press Rückgängig", "swipe ContentFavoriteKopfHolder#1.Button");
+            // Delete with undo; the undo prompt goes by itself, and the server delete waits for leaving the view.
+            Do("swipe ContentFavoriteKopfHolder#2.Button", "press Rückgängig", "swipe ContentFavoriteKopfHolder#1.Button", "wait 3.5");
+            Assert.DoesNotContain("popup Del_Undo", Screen);
             Assert.DoesNotContain("\"Wochenende\"", Screen);
             Assert.NotNull(Stored(s => s.FFMengeKopf, k => Store.Get(k, "ID") == "FAV-1001-K-2"));
-            Do("tap FavoriteKopfView.ZuruekClick");
+            Do("key Escape");
+            Assert.Contains("== view MainMenuView ==", Screen);
             Assert.Null(Stored(s => s.FFMengeKopf, k => Store.Get(k, "ID") == "FAV-1001-K-2"));
 
             BuildScene();
