@@ -96,5 +96,20 @@ namespace App.Tests
         }
 
         protected string Day(int p_offset) { return Server.Today.AddDays(p_offset).ToString("dd.MM.yyyy"); }
+
+        /// <summary>A day as the app shows it.</summary>
+        protected string ShortDate(int p_offset) { return Server.Today.AddDays(p_offset).ToShortDateString(); }
+
+        /// <summary>A stored movement head.</summary>
+        protected JObject StoredKopf(string p_id) { return Stored(s => s.BeweKopf, h => ServerStandIn.Store.Get(h, "ID") == p_id); }
+
+        /// <summary>The typed-input name of the visible row that shows article p_artId.</summary>
+        protected static string Row(int p_artId)
+        {
+            var l_rows = Player.FindAll(typeof(ContentArtikelHolder)).Cast<ContentArtikelHolder>().ToList();
+            int l_index = l_rows.FindIndex(r => r.Art_id.text == p_artId.ToString());
+            Assert.True(l_index >= 0, "no row for article " + p_artId);
+            return "ContentArtikelHolder#" + l_index;
+        }
     }
 }

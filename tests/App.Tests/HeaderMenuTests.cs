@@ -18,8 +18,6 @@ namespace App.Tests
     {
         static string Flat(string p_text) { return Regex.Replace(p_text, @"\s+", " "); }
 
-        string Date(int p_offset) { return Server.Today.AddDays(p_offset).ToShortDateString(); }
-
         /// <summary>The order list, opened on tomorrow (the first orderable day) and moved to today + p_offset.</summary>
         void OpenOrder(int p_offset, string p_bewe = "BEST")
         {
@@ -30,8 +28,6 @@ namespace App.Tests
         }
 
         void Menu(string p_handler) { Do("tap BewegungView.HeaderOptionsClick", "tap KopfOptions." + p_handler); }
-
-        JObject Head(string p_id) { return Stored(s => s.BeweKopf, h => Store.Get(h, "ID") == p_id); }
 
         JObject Pos(string p_id) { return Stored(s => s.BewePos, p => Store.Get(p, "ID") == p_id); }
 
@@ -67,7 +63,7 @@ namespace App.Tests
             Assert.Contains("Art_id: \"101\" Bezeichnung: \"Weizenbrötchen\" Menge: \"30\"", l_screen);
             Assert.Contains("Gesamtmenge: \"30\"", l_screen);
             string l_id = "BEST-1001-K-" + Day(4);
-            Assert.Equal("0", Store.Get(Head(l_id), "Status"));
+            Assert.Equal("0", Store.Get(StoredKopf(l_id), "Status"));
             Assert.Equal(30m, Pos(l_id + "-101").Value<decimal>("Menge"));
             Assert.Equal(0m, Pos(l_id + "-103").Value<decimal>("Menge"));
         }
@@ -79,7 +75,7 @@ namespace App.Tests
             OpenOrder(4);
             Do("tap BewegungView.AddPosClick", "press Nein");
             Assert.Contains("== view ArtikelSuchen ==", Screen);
-            Assert.Null(Head("BEST-1001-K-" + Day(4)));
+            Assert.Null(StoredKopf("BEST-1001-K-" + Day(4)));
         }
 
         [Fact]
@@ -125,13 +121,13 @@ namespace App.Tests
             OpenOrder(l_days[1]);
             Do("tap BewegungView.AddPosClick");
             Assert.Equal("popup Meldung: Keine Festbestellung | Es ist keine Festbestellung vorhanden.\nBitte setzen Sie sich mit ihrem Lieferanten in Verbindung.", LastPopup);
-            Assert.Null(Head("BEST-1002-K-" + Day(l_days[1])));
+            Assert.Null(StoredKopf("BEST-1002-K-" + Day(l_days[1])));
 
             Do("press OK", "tap BewegungView.OnMainClick");
             OpenOrder(l_days[0]);
             Do("tap BewegungView.AddPosClick");
             Assert.Contains("== view ArtikelSuchen ==", Screen);
-            Assert.Null(Head("BEST-1002-K-" + Day(l_days[0])));
+            Assert.Null(StoredKopf("BEST-1002-K-" + Day(l_days[0])));
         }
 
         [Fact]
@@ -142,7 +138,7 @@ namespace App.Tests
             Menu("reOpenBeweClick");
             Assert.Equal("popup Meldung: Die Bestellung ist gesperrt! | Die Bestellung ist schon freigegeben.\nWollen Sie die Bestellung zu Änderung entsperren?", LastPopup);
             Do("press Ja");
-            Assert.Equal("0", Store.Get(Head("BEST-1001-K-" + Day(2)), "Status"));
+            Assert.Equal("0", Store.Get(StoredKopf("BEST-1001-K-" + Day(2)), "Status"));
             // The rows can be changed again: a tap opens the quantity input (Rumkugel, 5).
             Do("click ContentArtikelHolder#0.Button");
             Assert.Contains("Input: [input] \"5\"", Screen);
@@ -154,24 +150,24 @@ namespace App.Tests
             Login();
             OpenOrder(1);
             Menu("reOpenBeweClick");
-            Assert.Equal("popup Meldung: Bestellung für den " + Date(1) + " ist noch nicht freigegeben!", LastPopup);
+            Assert.Equal("popup Meldung: Bestellung für den " + ShortDate(1) + " ist noch nicht freigegeben!", LastPopup);
 
             // +2: released; the supplier locks it after the app loaded it, so only the server knows.
             Do("press OK", "tap BewegungView.NextClick");
-            lock (Server.Store.Sync) Store.Set(Head("BEST-1001-K-" + Day(2)), "KzImportLock", true);
+            lock (Server.Store.Sync) Store.Set(StoredKopf("BEST-1001-K-" + Day(2)), "KzImportLock", true);
             Menu("reOpenBeweClick");
-            Assert.Equal("popup Meldung: Die Bestellung ist gesperrt! | Die Bestellung kann für den " + Date(2) + " nicht mehr geöffnet werden!", LastPopup);
+            Assert.Equal("popup Meldung: Die Bestellung ist gesperrt! | Die Bestellung kann für den " + ShortDate(2) + " nicht mehr geöffnet werden!", LastPopup);
 
             // +3: released and locked when loaded.
             Do("press OK", "tap BewegungView.NextClick");
             Menu("reOpenBeweClick");
-            Assert.Equal("popup Meldung: Die Bestellung ist gesperrt! | Die Bestellung kann für den " + Date(3) + " nicht mehr geöffnet werden!", LastPopup);
+            Assert.Equal("popup Meldung: Die Bestellung ist gesperrt! | Die Bestellung kann für den " + ShortDate(3) + " nicht mehr geöffnet werden!", LastPopup);
 
             Do("press OK", "tap BewegungView.PreviousClick", "tap BewegungView.PreviousClick", "tap BewegungView.PreviousClick");
             Menu("reOpenBeweClick");
-            Assert.Equal("popup Meldung: Die Bestellung ist gesperrt! | Bestellung würde schon abgeholt und kann daher nicht mehr für den " + Date(0) + " geöffnet werden!", LastPopup);
-            Assert.Equal("1", Store.Get(Head("BEST-1001-K-" + Day(2)), "Status"));
-            Assert.Equal("2", Store.Get(Head("BEST-1001-K-" + Day(0)), "Status"));
+            Assert.Equal("popup Meldung: Die Bestellung ist gesperrt! | Bestellung würde schon abgeholt und kann daher nicht mehr für den " + ShortDate(0) + " geöffnet werden!", LastPopup);
+            Assert.Equal("1", Store.Get(StoredKopf("BEST-1001-K-" + Day(2)), "Status"));
+            Assert.Equal("2", Store.Get(StoredKopf("BEST-1001-K-" + Day(0)), "Status"));
         }
 
         [Fact]
@@ -182,7 +178,7 @@ namespace App.Tests
             foreach (string l_handler in new[] { "reOpenBeweClick", "DeleteClick", "FavoriteClick" })
             {
                 Menu(l_handler);
-                Assert.Equal("popup Meldung: Kein Bestellung für den " + Date(4) + " vorhanden!", LastPopup);
+                Assert.Equal("popup Meldung: Kein Bestellung für den " + ShortDate(4) + " vorhanden!", LastPopup);
                 Do("press OK");
             }
             Assert.DoesNotContain("popup NewFavorite", Screen);
@@ -200,19 +196,19 @@ namespace App.Tests
             Assert.DoesNotContain("BeweRow(Clone)", l_screen);
             Assert.DoesNotContain("Gesamtmenge", l_screen);
             string l_id = "BEST-1001-K-" + Day(1);
-            Assert.Null(Head(l_id));
+            Assert.Null(StoredKopf(l_id));
             Assert.Null(Stored(s => s.BewePos, p => Store.Get(p, "ID").StartsWith(l_id)));
         }
 
         [Fact]
         public void J18_Nein_keeps_the_order_released_or_expired_ones_stay_and_a_return_is_deleted()
         {
-            lock (Server.Store.Sync) Store.Set(Head("BEST-1001-K-" + Day(0)), "Status", 0);
+            lock (Server.Store.Sync) Store.Set(StoredKopf("BEST-1001-K-" + Day(0)), "Status", 0);
             Login();
             OpenOrder(1);
             Menu("DeleteClick");
             Do("press Nein");
-            Assert.NotNull(Head("BEST-1001-K-" + Day(1)));
+            Assert.NotNull(StoredKopf("BEST-1001-K-" + Day(1)));
 
             Do("tap BewegungView.NextClick");
             Menu("DeleteClick");
@@ -220,8 +216,8 @@ namespace App.Tests
             Do("press OK", "tap BewegungView.PreviousClick", "tap BewegungView.PreviousClick");
             Menu("DeleteClick");
             Assert.Equal("popup Meldung: Löschen der Bestellung nicht möglich! | Die Bestellung kann nicht gelöscht werden da die Bestellfrist abgelaufen ist!", LastPopup);
-            Assert.NotNull(Head("BEST-1001-K-" + Day(2)));
-            Assert.NotNull(Head("BEST-1001-K-" + Day(0)));
+            Assert.NotNull(StoredKopf("BEST-1001-K-" + Day(2)));
+            Assert.NotNull(StoredKopf("BEST-1001-K-" + Day(0)));
 
             Do("press OK", "tap BewegungView.OnMainClick");
             OpenOrder(-2, "RET");
@@ -231,8 +227,8 @@ namespace App.Tests
             Menu("DeleteClick");
             Assert.Equal("popup Meldung: Löschen | Wollen Sie die Retouren wirklich löschen?", LastPopup);
             Do("press Ja");
-            Assert.Null(Head("RET-1001-K-" + Day(-1)));
-            Assert.NotNull(Head("RET-1001-K-" + Day(-2)));
+            Assert.Null(StoredKopf("RET-1001-K-" + Day(-1)));
+            Assert.NotNull(StoredKopf("RET-1001-K-" + Day(-2)));
         }
 
         [Fact]
@@ -289,9 +285,9 @@ namespace App.Tests
             Assert.Contains("T1: \"Standardtage \"", l_screen);
             Assert.Contains("T1: \"Montag\" T2: \"Sonntag\" T3: \"23:59\"", l_screen);
             Assert.Contains("T1: \"Sonntag\" T2: \"Samstag\" T3: \"23:59\"", l_screen);
-            Assert.Contains("T1: \"Ausnahme Liefertage bis " + Date(30) + "\"", l_screen);
-            Assert.Contains(Date(5) + "</b> ist keine Bestellung möglich", l_screen);
-            Assert.Matches(Regex.Escape(Date(6) + "</b> ist Bestellannahmetag ") + "\\w+ " + Regex.Escape(Date(3) + " um 10:00"), l_screen);
+            Assert.Contains("T1: \"Ausnahme Liefertage bis " + ShortDate(30) + "\"", l_screen);
+            Assert.Contains(ShortDate(5) + "</b> ist keine Bestellung möglich", l_screen);
+            Assert.Matches(Regex.Escape(ShortDate(6) + "</b> ist Bestellannahmetag ") + "\\w+ " + Regex.Escape(ShortDate(3) + " um 10:00"), l_screen);
             Do("tap BestellUhrzeitView.zurueckClick");
             Assert.Contains("== view BewegungView ==", Screen);
 

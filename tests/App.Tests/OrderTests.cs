@@ -12,26 +12,15 @@ namespace App.Tests
     /// article checks) and the two slips of issue 7.</summary>
     public class OrderTests : AppTest
     {
-        /// <summary>The typed-input name of the visible row that shows article p_artId.</summary>
-        static string Row(int p_artId)
-        {
-            var l_rows = Player.FindAll(typeof(ContentArtikelHolder)).Cast<ContentArtikelHolder>().ToList();
-            int l_index = l_rows.FindIndex(r => r.Art_id.text == p_artId.ToString());
-            Assert.True(l_index >= 0, "no row for article " + p_artId);
-            return "ContentArtikelHolder#" + l_index;
-        }
-
         JObject Kopf(int p_day, string p_bewe = "BEST")
         {
-            return Stored(s => s.BeweKopf, k => (string)k["ID"] == p_bewe + "-1001-K-" + Day(p_day));
+            return StoredKopf(p_bewe + "-1001-K-" + Day(p_day));
         }
 
         JObject Pos(int p_day, int p_artId, string p_bewe = "BEST")
         {
             return Stored(s => s.BewePos, p => (string)p["ID"] == p_bewe + "-1001-K-" + Day(p_day) + "-" + p_artId);
         }
-
-        string ShortDate(int p_day) { return Server.Today.AddDays(p_day).ToShortDateString(); }
 
         void OpenOrder()
         {

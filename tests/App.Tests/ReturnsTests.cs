@@ -9,13 +9,6 @@ namespace App.Tests
     /// <summary>J25 returns, J26 delivery-notice corrections, J27 delivery overview (baecker1).</summary>
     public class ReturnsTests : AppTest
     {
-        /// <summary>The n of "ContentArtikelHolder#n" for the on-screen row of that article.</summary>
-        static string Row(string p_artId)
-        {
-            var l_rows = Player.FindAll(typeof(ContentArtikelHolder)).Cast<ContentArtikelHolder>().ToList();
-            return "ContentArtikelHolder#" + l_rows.FindIndex(h => h.Art_id.text == p_artId);
-        }
-
         /// <summary>The list's visible rows, "ArtID=Menge" (with Menge2/Menge3 for corrections).</summary>
         static string Rows(bool p_elief = false)
         {
@@ -33,10 +26,6 @@ namespace App.Tests
                     .OrderBy(p => (int)p["ArtID"]).Select(p => p["ArtID"] + "=" + (double)p["Menge"]));
         }
 
-        JObject StoredKopf(string p_id) { return Stored(s => s.BeweKopf, k => (string)k["ID"] == p_id); }
-
-        static string Date(int p_offset) { return DateTime.Today.AddDays(p_offset).ToShortDateString(); }
-
         [Fact]
         public void J25_returns_of_today_are_entered_changed_released_reopened_and_deleted()
         {
@@ -50,7 +39,7 @@ namespace App.Tests
             Do("tap BewegungView.AddPosClick");
             Assert.Contains("Roggenbrot 750 g", Screen);
             Assert.DoesNotContain("Laugenbrezel", Screen);
-            Do("click " + Row("102") + ".Button", "type " + Row("102") + ".Input 3", "click " + Row("102") + ".BestellButton",
+            Do("click " + Row(102) + ".Button", "type " + Row(102) + ".Input 3", "click " + Row(102) + ".BestellButton",
                "tap ArtikelSuchen.UbernahmeClick");
             Assert.Equal("102=3", StoredPos(l_id));
 
@@ -61,14 +50,14 @@ namespace App.Tests
             Assert.Equal("102=3 101=7", Rows());
 
             // Change by the row (+ steps by 1 in returns), remove by swiping.
-            Do("click " + Row("102") + ".Button", "click " + Row("102") + ".PlusButton", "click " + Row("102") + ".BestellButton",
-               "swipe " + Row("101"));
+            Do("click " + Row(102) + ".Button", "click " + Row(102) + ".PlusButton", "click " + Row(102) + ".BestellButton",
+               "swipe " + Row(101));
             Assert.Equal("102=4", Rows());
             Assert.Contains("Gesamtmenge: \"4\"", Screen);
 
             // Release through the cart.
             Do("tap BewegungView.OnWarenKorbClick");
-            Assert.Contains("Title: \"Retouren für " + Date(0) + "\"", Screen);
+            Assert.Contains("Title: \"Retouren für " + ShortDate(0) + "\"", Screen);
             Do("tap WarenkorbView.FreigebenClick");
             Assert.Contains("Lab_info0: \"Retouren sind freigegeben.\"", Screen);
             Assert.Equal(1, (int)StoredKopf(l_id)["Status"]);
@@ -115,10 +104,10 @@ namespace App.Tests
             lock (Server.Store.Sync) StoredKopf("RET-1001-K-" + Day(-1))["ConnectStatus"] = 2;
             Login();
             Do("tap BewegungView.openBewe RET", "tap BewegungView.PreviousClick");
-            Do("click " + Row("101") + ".Button");
+            Do("click " + Row(101) + ".Button");
             Assert.Equal("popup Meldung: Die Retoure ist gesperrt! | Eine Retourenerfassung ist nicht mehr möglich. Bitte setzen Sie sich mit ihrem Lieferanten in Verbindung.", LastPopup);
             Assert.False(BewegungView.Instance.ContentList.GetChild(0).GetComponent<ContentArtikelHolder>().InputPanel.activeSelf);
-            Do("press OK", "swipe " + Row("101"));
+            Do("press OK", "swipe " + Row(101));
             Assert.Equal("101=5", Rows());
             Do("tap BewegungView.OnWarenKorbClick");
             Assert.DoesNotContain("Button_freigabe", Screen);
@@ -135,10 +124,10 @@ namespace App.Tests
             // Corrected, delivered and ordered quantities.
             Assert.Equal("102=4/4/5 101=20/20/20", Rows(true));
 
-            Do("click " + Row("101") + ".Button", "type " + Row("101") + ".Input 18", "click " + Row("101") + ".BestellButton");
+            Do("click " + Row(101) + ".Button", "type " + Row(101) + ".Input 18", "click " + Row(101) + ".BestellButton");
             Do("tap BewegungView.QuickAddPosClick", "type QuickInput.Artikel 103");
             Assert.Equal("popup Meldung: Artikel nicht im Lieferavis | Der Artikel 103 befindet sich nicht im Lieferavis! Wollen Sie ihn trotzdem erfassen?", LastPopup);
-            Do("press Nein", "tap BewegungView.QuickAddPosClick", "swipe " + Row("102"));
+            Do("press Nein", "tap BewegungView.QuickAddPosClick", "swipe " + Row(102));
             Assert.Equal("102=0/4/5 101=18/20/20", Rows(true));
             Assert.Contains("Gesamtmenge: \"18\"", Screen);
 
@@ -163,7 +152,7 @@ namespace App.Tests
             Login();
             const string l_nurLiefertag = "popup Meldung: Bearbeitung gesperrt! | Eine Lieferavis kann nur am Liefertag bearbeitet werden.\nBitte setzen Sie sich mit ihrem Lieferanten in Verbindung.";
             Do("tap BewegungView.openBewe ELIEF");
-            Do("click " + Row("101") + ".Button");
+            Do("click " + Row(101) + ".Button");
             Assert.Equal(l_nurLiefertag, LastPopup);
             Do("press OK", "tap BewegungView.PreviousClick", "tap BewegungView.QuickAddPosClick");
             Assert.Equal(l_nurLiefertag, LastPopup);
@@ -204,7 +193,7 @@ namespace App.Tests
             Do("tap LieferuebersichtView.OnDateClick");
             int l_cell = Player.FindAll(typeof(DatePickerHolder)).Cast<DatePickerHolder>().ToList().FindIndex(h => h.getDatum() == DateTime.Today.AddDays(l_offset));
             Do("tap DatePickerHolder#" + l_cell + ".SelectedDate");
-            Assert.Contains("Datum: \"" + Utils.getTagBez(DateTime.Today.AddDays(l_offset).DayOfWeek) + " " + Date(l_offset) + "\"", Screen);
+            Assert.Contains("Datum: \"" + Utils.getTagBez(DateTime.Today.AddDays(l_offset).DayOfWeek) + " " + ShortDate(l_offset) + "\"", Screen);
             Do("tap LieferuebersichtView.zurueckClick");
             Assert.Contains("== view MainMenuView ==", Screen);
         }
