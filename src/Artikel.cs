@@ -490,7 +490,7 @@ public class Artikel
         {
             foreach (ArtikelSperre para in this.m_list_sperre)
             {
-                if (Utils.IsnullOrEmpty(para.gilt_bis))
+                if (Utils.IsnullOrEmpty(para.gilt_bis) && Utils.DateTimeParse(para.gilt_ab) <= p_datum)
                 {
                     sperre = true;
                     break;

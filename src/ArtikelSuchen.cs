@@ -180,7 +180,7 @@ public class ArtikelSuchen : MonoBehaviour
         {
             if (i != p_itemIndex && i < m_index_dummy)
             {
-                if (m_list[i].ContentPanel.GetComponent<RectTransform>().rect.height != (int)m_close_height)
+                if ((int)m_list[i].ContentPanel.GetComponent<RectTransform>().rect.height != (int)m_close_height)
                 {
                     if (Utils.DecimalParse(m_list[i].MengeField.text) != Utils.DecimalParse(m_list[i].ContentPanel.GetComponent<ContentArtikelHolder>().Input.Text))
                     {
@@ -710,6 +710,7 @@ public class ArtikelSuchen : MonoBehaviour
                 m_list[i].Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
                 m_list[i].ContentPanel.GetComponent<ContentArtikelHolder>().setTextColor(DALSALINConstant.PrimaryTextColor);
                 m_list[i].MengeField.text = "";
+                m_list[i].Kommentar = "";
                 m_list[i].ContentPanel.GetComponent<ContentArtikelHolder>().setStatus("");
 
                 if (m_bewegung.BestPosition != null)

@@ -64,11 +64,14 @@ public class ArtikelView : MonoBehaviour
         m_scrollrect = p_view;
         m_oldpos = p_scrollpos;
         ChildKiller();
+        // A picture still loading for the article shown before is not set on this one.
+        StopAllCoroutines();
         foreach (var artikelItem in DALSALINConstant.AlleSortedArtikel.Where(x => x.Id == p_id))
         {
             Bezeichnung.text = artikelItem.Bezeichnung;
             if (!Utils.IsnullOrEmpty(artikelItem.Bild))
             {
+                Destroy(m_textureToTexture2D);
                 m_textureToTexture2D = new Texture2D(0, 0);
                 ArtikelBild.gameObject.SetActive(true);
                 StartCoroutine(GetTexture(artikelItem.Bild));
@@ -257,6 +260,7 @@ public class ArtikelView : MonoBehaviour
                 var texture = DownloadHandlerTexture.GetContent(uwr);
                 ArtikelBild.GetComponent<RectTransform>().sizeDelta = new Vector2(texture.width, texture.height);
                 ArtikelBild.texture = TextureToTexture2D(texture);
+                Destroy(texture);
                 ViewPort.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, -ArtikelBild.GetComponent<RectTransform>().sizeDelta.y);
                 ViewPort.GetComponent<RectTransform>().offsetMin = new Vector2(ViewPort.GetComponent<RectTransform>().offsetMin.x, 0f);
                 ContentList.position = new Vector3(ContentList.position.x, 0);
@@ -265,6 +269,7 @@ public class ArtikelView : MonoBehaviour
             }
             else if ((uwr.result == UnityWebRequest.Result.ConnectionError) || (uwr.result == UnityWebRequest.Result.DataProcessingError) || (uwr.result == UnityWebRequest.Result.ProtocolError))
             {
+                ArtikelBild.gameObject.SetActive(false);
                 Debug.Log(uwr.error);
             }
         }

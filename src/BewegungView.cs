@@ -284,7 +284,7 @@ public class BewegungView : MonoBehaviour {
                 }
             }else if (Input.GetKeyDown(KeyCode.KeypadEnter) || Input.GetKeyDown(KeyCode.Return)) {
                 if(DALSALINConstant.CurrentArtPanelIndex!= -1 && ViewManager.Instance.BewegungView.IsVisible) {
-                    BestellClicked(m_list[DALSALINConstant.CurrentArtPanelIndex].Art.Id, m_list[DALSALINConstant.CurrentArtPanelIndex].ContentPanel.GetComponent<ContentArtikelHolder>(), m_list[DALSALINConstant.CurrentArtPanelIndex].ContentPanel.GetComponent<ContentArtikelHolder>().getInputField());
+                    BestellClicked(Utils.IntParse(m_list[DALSALINConstant.CurrentArtPanelIndex].ContentPanel.GetComponent<ContentArtikelHolder>().Art_id.text), m_list[DALSALINConstant.CurrentArtPanelIndex].ContentPanel.GetComponent<ContentArtikelHolder>(), m_list[DALSALINConstant.CurrentArtPanelIndex].ContentPanel.GetComponent<ContentArtikelHolder>().getInputField());
                     // After Enter the row counts as closed, so the next plus or minus opens input
                     // again.
                     DALSALINConstant.CurrentArtPanelIndex = -1;
@@ -959,7 +959,7 @@ public class BewegungView : MonoBehaviour {
             m_list[p_index].ContentPanel.SetActive(false);
             m_list[p_index].Button.GetComponent<SwipeToDelete>().ReinitAll();
             decimal l_menge = 0, l_preis = 0;
-            foreach(var l_pos in m_bestPos.Where(f => f.ArtID == m_list[p_index].Art.Id)) {
+            foreach(var l_pos in m_bestPos.Where(f => f.ID == m_list[p_index].PosId)) {
                 m_undo_pos = l_pos;
                 l_menge = Utils.DecimalParse(l_pos.Menge);
                 l_preis = l_pos.Preis;
@@ -1358,7 +1358,7 @@ public class BewegungView : MonoBehaviour {
                 // Placeholder rows are never collapsed or asked about, since they carry no
                 // article.
                 if(i < m_index_dummy) {
-                    if(m_list[i].ContentPanel.GetComponent<RectTransform>().rect.height != (int)m_close_height) {
+                    if((int)m_list[i].ContentPanel.GetComponent<RectTransform>().rect.height != (int)m_close_height) {
                         // A closing row whose typed quantity differs from the shown one asks
                         // whether to take it over; the answer is handled in Update.
                         if(Utils.DecimalParse(m_list[i].MengeField.text) != Utils.DecimalParse(m_list[i].ContentPanel.GetComponent<ContentArtikelHolder>().Input.Text)) {

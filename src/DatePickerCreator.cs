@@ -138,6 +138,10 @@ public class DatePickerCreator : MonoBehaviour
                     {
                         beweStatus = DALSALINConstant.BeweStatus.Abgeholt;
                     }
+                    else if (item.Status == 3)
+                    {
+                        beweStatus = DALSALINConstant.BeweStatus.Eingelesen;
+                    }
                 }
             }
             Instance.CreateContent(i, monthStart.AddDays(i), beweStatus);

@@ -80,6 +80,9 @@ public class DatenschutzView : MonoBehaviour
     /// </summary>
     public void showView()
     {
+        // Each showing must be scrolled to the end again before OK can be pressed.
+        m_checkButton = false;
+        OKButton.interactable = false;
         /// <summary>
         /// Link speicherung
         /// </summary>

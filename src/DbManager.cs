@@ -501,7 +501,7 @@ public class DbManager : MonoBehaviour
 								{
 									foreach (var l_Sperre in l_art.ListSperre)
 									{
-										if (Utils.IsnullOrEmpty(l_Sperre.gilt_bis))
+										if (Utils.IsnullOrEmpty(l_Sperre.gilt_bis) && Utils.DateTimeParse(l_Sperre.gilt_ab) <= DateTime.Today)
 										{
 											l_found = true;
 											break;
@@ -650,7 +650,7 @@ public class DbManager : MonoBehaviour
 									try
 									{ 
 										PlayerPrefs.SetString("Last_Login", m_currentUser);
-										PlayerPrefs.SetString("Last_Login_pwd", m_currentPWD);
+										PlayerPrefs.SetString("Last_Login_pwd", Utils.Encrypt(m_currentPWD));
 										DALSALINConstant.CurrentArtSort = PlayerPrefs.GetString("bewe_sort", "BEZ_ASC");
 									}
 									catch (Exception e)
@@ -754,19 +754,21 @@ public class DbManager : MonoBehaviour
 							{
 								case "0":
 									{
+										m_currentPWD = DALSALINConstant.CurrentUser.Pwd;
 										Utils.ShowMeldung("Passwort ändern", "Das Kennwort kann zurzeit nicht geändert werden.", true);
 										break;
 									}
 								case "1":
 									{
 										DALSALINConstant.CurrentUser.Pwd = m_currentPWD;
-										PlayerPrefs.SetString("Last_Login_pwd", DALSALINConstant.CurrentUser.Pwd);
+										PlayerPrefs.SetString("Last_Login_pwd", Utils.Encrypt(DALSALINConstant.CurrentUser.Pwd));
 										setUserInLocalLogin();
 										Utils.ShowMeldung("Passwort ändern", "Das Kennwort wurde erfolgreich geändert.", true);
 										break;
 									}
 								case "9":
 									{
+										m_currentPWD = DALSALINConstant.CurrentUser.Pwd;
 										Utils.ShowMeldung("Passwort ändern", "Das Kennwort kann zurzeit nicht geändert werden.", true);
 										break;
 									}

@@ -404,6 +404,10 @@ public class EinstellungView : MonoBehaviour
             else if (p_function == 4)
             {
                 BestellUhrzeitView.Instance.Show(false);
+                if (trans.GetComponent<ContentEinstellungHeaderHolder>() == null)
+                {
+                    trans.gameObject.SetActive(false);
+                }
             }
         }
 

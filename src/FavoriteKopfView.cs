@@ -158,7 +158,7 @@ public class FavoriteKopfView : MonoBehaviour
         {
             List<FFMengePos> listFut = new List<FFMengePos>();
             decimal sum = 0;
-            createKopf(m_tmp_kopie_name, true, sum);
+            createKopf(m_tmp_kopie_name, false, sum);
             foreach (BewePos bp in BewegungView.Instance.BestPosition)
             {
                 FFMengePos fut = new FFMengePos();
@@ -374,8 +374,9 @@ public class FavoriteKopfView : MonoBehaviour
             {
                 if (m_listKopf[i].ID == p_id)
                 {
+                    FFMengeKopf l_kopf = m_listKopf[i];
                     deleteFavoriteInDB();
-                    FavoritePosView.Instance.showPos(m_typ, p_id, p_bez, m_listKopf[i]);
+                    FavoritePosView.Instance.showPos(m_typ, p_id, p_bez, l_kopf);
                     break;
                 }
             }
@@ -559,6 +560,7 @@ public class FavoriteKopfView : MonoBehaviour
             Title.text = "Favoritenliste";
             FavoriteSortButton.gameObject.SetActive(true);
             AddNewFavorite.gameObject.SetActive(true);
+            Lab_info.text = Lab_info.text.Replace("Festbestellungen", "Favoritenlisten");
         }
         ViewManager.Instance.HauptMenuView.Hide(false);
         ViewManager.Instance.FavoriteKopfView.Show(false);
@@ -567,6 +569,7 @@ public class FavoriteKopfView : MonoBehaviour
     public void ZuruekClick()
     {
         DALSALINConstant.DragContenList = null;
+        DALSALINConstant.DragScrollRect = null;
         ScrollView.enabled = true;
         FavoriteSortButton.GetComponent<Image>().color = DALSALINConstant.AccentColor;
         disableOptions();

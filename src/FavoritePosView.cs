@@ -283,7 +283,7 @@ public class FavoritePosView : MonoBehaviour
             {
                 if (p_i < m_index_dummy)
                 {
-                    if (m_list[p_i].ContentPanel.GetComponent<RectTransform>().rect.height != (int)m_close_height)
+                    if ((int)m_list[p_i].ContentPanel.GetComponent<RectTransform>().rect.height != (int)m_close_height)
                     {                
                         if (Utils.DecimalParse(m_list[p_i].MengeField.text) != Utils.DecimalParse(m_list[p_i].ContentPanel.GetComponent<ContentFavoritePosHolder>().Input.Text))
                         {

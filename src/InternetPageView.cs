@@ -124,7 +124,11 @@ public class InternetPageView : MonoBehaviour
     {
         try
         {
-            if (m_obj != null) m_obj.SetActive(false);
+            if (m_obj != null)
+            {
+                m_obj.SetActive(false);
+                Destroy(m_obj);
+            }
             if (m_webView != null)
             {
                 m_webView.Hide(false);

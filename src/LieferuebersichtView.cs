@@ -358,6 +358,12 @@ public class LieferuebersichtView : MonoBehaviour
                 if (DALSALINConstant.CurrentUser.KzPreisAnzeigen) Info4.text += "  Wert: " + l_wert4.ToString(DALSALINConstant.PreisFormat) + DALSALINConstant.CurrentUser.Waer_Kurz;
 
             }
+            else
+            {
+                Info2.text = "";
+                Info3.text = "";
+                Info4.text = "";
+            }
         }
         UIPopupManager.ClearQueue();
     }

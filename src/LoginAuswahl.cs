@@ -70,6 +70,10 @@ public class LoginAuswahl : MonoBehaviour
             DALSALINConstant.AlleLocalLogin.Remove(l_findLogin);
             Utils.saveLoginJson();
         }
+        if (m_selected_index == itemIndex)
+        {
+            m_selected_index = -1;
+        }
 
         l_findLogin = null;
     }

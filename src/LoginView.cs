@@ -40,7 +40,17 @@ public class LoginView : MonoBehaviour
 
         if (PlayerPrefs.GetString("Save_login", "0") == "1")
         {
-            setLoginInfo(PlayerPrefs.GetString("Last_Login", ""), PlayerPrefs.GetString("Last_Login_pwd", ""));
+            string l_pwd = PlayerPrefs.GetString("Last_Login_pwd", "");
+            try
+            {
+                l_pwd = Utils.Decrypt(l_pwd);
+            }
+            catch (System.Exception)
+            {
+                // Empty, or kept as plain text before it was stored encrypted; the next login
+                // stores it encrypted.
+            }
+            setLoginInfo(PlayerPrefs.GetString("Last_Login", ""), l_pwd);
         }
         refreshOtherImage();
     }

@@ -176,9 +176,11 @@ public class MainMenuView : MonoBehaviour
     public void ShowFirstTime()
     {
         ViewManager.Instance.HauptMenuView.Show(false);
-        // Dots are stripped and the digits are compared as integers, so "2.1.0" becomes 210. On a
-        // newer version no later check runs, and Update quits once the message is answered.
-        if (Utils.IntParse(DALSALINConstant.CurrentAppInfo.CurrentVersion.Replace(".", "")) > Utils.IntParse(Application.version.Replace(".", "")))
+        // The versions are compared part by part, so "2.1.0" is newer than "2.0.10"; one that
+        // cannot be read is never newer. On a newer version no later check runs, and Update quits
+        // once the message is answered.
+        System.Version l_server, l_app;
+        if (System.Version.TryParse(DALSALINConstant.CurrentAppInfo.CurrentVersion, out l_server) && System.Version.TryParse(Application.version, out l_app) && l_server > l_app)
         {
             m_new_version = true;
             DALSALINConstant.CurrentMeldButton = 0;
@@ -357,8 +359,8 @@ public class MainMenuView : MonoBehaviour
                     // The height is capped at 700. An 800x1400 logo becomes 400x700.
                     if (TextHeight > 700)
                     {
+                        float ratio = 700f / (float)TextHeight;
                         TextHeight = 700;
-                        float ratio = (float)TextHeight / (float)DALSALINConstant.CurrentKunde.LogoHeight;
                         TextWidth = (int)(TextWidth * ratio);
                     }
                     MandantBild.GetComponent<RectTransform>().sizeDelta = new Vector2(TextWidth, TextHeight);

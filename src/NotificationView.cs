@@ -22,7 +22,7 @@ public class NotificationView : MonoBehaviour {
     private IOrderedEnumerable<Notification> m_listNotif;
     private Vector3 m_mouseDownPosition;
     private int m_mouse_toleranz = 5;
-    private int m_undo_index;
+    private int m_undo_index = -1;
     private List<GameObject> m_list;
     private int m_index;
     private bool m_FilterPanel_visible;
@@ -198,7 +198,10 @@ public class NotificationView : MonoBehaviour {
 
         if (m_listNotif != null)
         {
-            DALSALINConstant.AnzahlUngelesenNotif = 0;
+            if (!m_feedbacks)
+            {
+                DALSALINConstant.AnzahlUngelesenNotif = 0;
+            }
 
             foreach (Notification l_notif in m_listNotif)
             {
@@ -215,7 +218,8 @@ public class NotificationView : MonoBehaviour {
                 }
 
 
-                if (l_ok)
+                // Messages outside the search still count as unread.
+                if (l_ok || !m_feedbacks)
                 {
                     if (!m_feedbacks)
                     {
@@ -228,8 +232,8 @@ public class NotificationView : MonoBehaviour {
                                     DALSALINConstant.AnzahlUngelesenNotif += 1;
                                 }
 
-                                if (m_filter == "" || (m_filter.ToUpper() == "UNGELESEN" && l_notif.KzGelesen == false) ||
-                                                      (m_filter.ToUpper() == "GELESEN" && l_notif.KzGelesen == true))
+                                if (l_ok && (m_filter == "" || (m_filter.ToUpper() == "UNGELESEN" && l_notif.KzGelesen == false) ||
+                                                      (m_filter.ToUpper() == "GELESEN" && l_notif.KzGelesen == true)))
                                     CreateContent(l_notif);
                             }
                             else
@@ -297,6 +301,7 @@ public class NotificationView : MonoBehaviour {
     public void ClearPos()
     {
         ChildKiller();
+        m_list = new List<GameObject>();
         m_listNotif = null;
         UIPopupManager.ClearQueue();
     }

@@ -8,6 +8,7 @@ public class PixelPerfectScrollRect : ScrollRect
     protected override void LateUpdate()
     {
         base.LateUpdate();
+        EnsurePixelPerfectScroll();
     }
 
     private void EnsurePixelPerfectScroll()

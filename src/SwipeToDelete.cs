@@ -96,7 +96,11 @@ public class SwipeToDelete : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
             // positive delta.
             m_posDelta = m_startPos - eventData.position.x;
             if (m_posDelta < Screen.width * m_minSwipeSize)
+            {
+                // Dragged back into the dead zone: release closes the row.
+                m_currentSwipeProcess = 0;
                 return;
+            }
             // A row pushed right of its start is clamped back and the frame is skipped.
             if (RT.anchoredPosition.x > m_targetStartPos)
             {

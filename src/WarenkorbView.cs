@@ -237,9 +237,9 @@ public class WarenkorbView : MonoBehaviour
                 }
             }
 
-            // The header totals come from the document head, not from the group sums above. Zero
-            // hides them, and the value is shown only when the user may see prices.
-            if (p_bewegung.GetBeweKopf().Gesamtmenge > 0)
+            // The header totals come from the document head, not from the group sums above. No
+            // head or zero hides them, and the value is shown only when the user may see prices.
+            if (p_bewegung.GetBeweKopf() != null && p_bewegung.GetBeweKopf().Gesamtmenge > 0)
             {
                 Lab_info2.gameObject.SetActive(true);
                 Lab_info2.text = "Gesamtmenge: " + Utils.FormatNumber(p_bewegung.GetBeweKopf().Gesamtmenge);

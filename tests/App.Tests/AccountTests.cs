@@ -238,9 +238,10 @@ namespace App.Tests
                 Assert.True(Application.QuitRequested, l_meldung);
             }
 
-            // The trial still runs on its last day.
+            // The trial still runs on its last day; an older version with more digits is no update.
             BuildScene();
             Change(s => s.Suppliers, "kompId", "5", "EndTestDatum", Day(0));
+            Change(s => s.AppInfos, "App", "BackBest", "CurrentVersion", "0.9.10");
             Login();
             Assert.Contains("== view MainMenuView ==", Screen);
             Assert.DoesNotContain("popup Meldung", Screen);

@@ -156,6 +156,20 @@ namespace App.Tests
         }
 
         [Fact]
+        public void A_block_without_an_end_starts_on_its_first_day()
+        {
+            // Altbrot (106) is blocked from T+3 on, with no end.
+            lock (Server.Store.Sync) Server.Store.Artikel.First(a => (int)a["ArtID"] == 106)["ListSperre"][0]["gilt_ab"] = Day(3);
+            Login();
+            Do("click MainMenuView.BestButton", "tap BewegungView.AddPosClick");
+            Assert.Contains("\"Altbrot\"", Screen);
+            Do("tap ArtikelSuchen.UbernahmeClick", "tap BewegungView.NextClick", "tap BewegungView.NextClick", "tap BewegungView.NextClick",
+               "tap BewegungView.AddPosClick", "press Nein");
+            Assert.Contains("== view ArtikelSuchen ==", Screen);
+            Assert.DoesNotContain("Altbrot", Screen);
+        }
+
+        [Fact]
         public void Filter_groups_match_any_attributes_must_all_match()
         {
             Catalogue();

@@ -89,6 +89,15 @@ namespace App.Tests
         }
 
         [Fact]
+        public void J31_a_list_clicked_after_another_was_swiped_away_opens_with_its_own_head()
+        {
+            Login();
+            Do("tap FavoriteKopfView.showFavorite FAV", "swipe ContentFavoriteKopfHolder#0.Button", "wait 3.5", "click ContentFavoriteKopfHolder#0.Button");
+            Assert.Contains("Title: \"Wochenende\"", Screen);
+            Assert.Equal("FAV-1001-K-2", FavoritePosView.Instance.getKopf().ID);
+        }
+
+        [Fact]
         public void J33_standing_orders_are_read_only_and_a_favourites_user_after_them_keeps_his_add_and_sort_buttons()
         {
             lock (Server.Store.Sync) Store.Set(Server.Store.FindUser("filiale2"), "KZChangePassword", false);

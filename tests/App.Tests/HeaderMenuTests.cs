@@ -240,6 +240,8 @@ namespace App.Tests
             Do("type NeuFavorite.Name Samstagsbestellung", "press Erstellen");
             Assert.Equal("popup QuickInfo: Favoritenliste wurde erfolgreich erstellt", LastPopup);
             Assert.DoesNotContain("popup NewFavorite", Screen);
+            // One row for the new list beside the two there were.
+            Assert.Equal(3, FavoriteKopfView.Instance.ContentList.childCount);
 
             // The list's total, read back from the server, is the sum of its positions.
             Do("tap BewegungView.OnMainClick", "tap FavoriteKopfView.showFavorite FAV");

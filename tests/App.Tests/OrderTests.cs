@@ -76,7 +76,9 @@ namespace App.Tests
             Assert.Contains(ShortDate(4) + "\"", Screen);
             Assert.DoesNotContain("Gesamtmenge", Screen);
 
-            // The calendar of the order's month: red open, green released, blue picked up.
+            // The calendar of the order's month: red open, green released, blue picked up, marked read in.
+            lock (Server.Store.Sync)
+                Server.Store.BeweKopf.Add(JObject.FromObject(new { ID = "BEST-1001-K-" + Day(5), BeweId = "BEST", KompID = 1001, KompTyp = "K", Datum = Day(5), Status = 3, Gesamtmenge = 1m, Gesamtwert = 1m }));
             Do("tap BewegungView.PreviousClick", "tap BewegungView.PreviousClick", "tap BewegungView.PreviousClick", "tap BewegungView.OnDateClick");
             Assert.Contains("== popup DatePicker_", Screen);
             var l_days = Player.FindAll(typeof(DatePickerHolder)).Cast<DatePickerHolder>().Where(h => h.TextTag.text != "").ToList();
@@ -90,6 +92,8 @@ namespace App.Tests
                 Assert.True(l_cell.ImgStatus.gameObject.activeSelf);
                 Assert.Equal(color, l_cell.ImgStatus.color);
             }
+            if (Server.Today.AddDays(5).Month == l_month.Month)
+                Assert.True(l_days.First(h => h.getDatum() == Server.Today.AddDays(5)).ImgStatus.gameObject.activeSelf);
             Assert.False(l_days.First(h => h.getDatum() == Server.Today.AddDays(4)).ImgStatus.gameObject.activeSelf);
 
             string l_title = Player.Find<DatePickerCreator>().TextMMyyyy.text;
@@ -109,6 +113,7 @@ namespace App.Tests
         [Fact]
         public void J10_articles_taken_over_from_the_search_are_stored()
         {
+            lock (Server.Store.Sync) Pos(1, 101)["Kommentar"] = "Bitte gut durchbacken";
             OpenOrder();
             Do("tap BewegungView.AddPosClick");
             string l_screen = Screen;
@@ -129,6 +134,13 @@ namespace App.Tests
             Assert.Equal(5m, (decimal)Pos(1, 103)["Menge"]);
             Assert.Equal(40m, (decimal)Pos(1, 101)["Menge"]);
             Assert.Equal(60m, (decimal)Kopf(1)["Gesamtmenge"]);
+
+            // The next order taken from the search does not carry the comment of that day's row.
+            Do("tap BewegungView.NextClick", "tap BewegungView.NextClick", "tap BewegungView.NextClick", "tap BewegungView.AddPosClick", "press Nein");
+            l_row = Row(101);
+            Do("click " + l_row + ".Button", "type " + l_row + ".Input 5", "click " + l_row + ".BestellButton", "tap ArtikelSuchen.UbernahmeClick");
+            Assert.Equal(5m, (decimal)Pos(4, 101)["Menge"]);
+            Assert.True(string.IsNullOrEmpty((string)Pos(4, 101)["Kommentar"]));
         }
 
         [Fact]
@@ -198,6 +210,15 @@ namespace App.Tests
             Do("swipe " + Row(104), "tap BewegungView.OnMainClick");
             Assert.Null(Pos(1, 104));
             Assert.Equal(40m, (decimal)Kopf(1)["Gesamtmenge"]);
+
+            // A position whose article is not in the catalogue is swiped away the same way.
+            lock (Server.Store.Sync)
+                Server.Store.BewePos.Add(JObject.FromObject(new { ID = "BEST-1001-K-" + Day(1) + "-999", BeweId = "BEST", KompID = 1001, KompTyp = "K", Datum = Day(1), ArtID = 999, ArtBez = "Artikel 999", Menge = 5m, Preis = 1m, status = "" }));
+            Do("click MainMenuView.BestButton");
+            Do("swipe " + Row(999));
+            Assert.Contains("Gesamtmenge: \"35\"", Screen);
+            Do("tap BewegungView.OnMainClick");
+            Assert.Null(Pos(1, 999));
         }
 
         [Fact]

@@ -48,9 +48,11 @@ namespace App.Tests
             Do("tap ContentAppEinstellung.AnmeldungButtonClick");
             Assert.Contains("AnldungChecked: \"✓\"", Screen);
             Assert.Equal("1", PlayerPrefs.GetString("Save_login"));
-            // A new start fills in the remembered login.
+            // A new start fills in the remembered login; the password is not kept as plain text.
+            Assert.NotEqual("Baecker2024", PlayerPrefs.GetString("Last_Login_pwd"));
             BuildScene();
             Assert.Contains("User: [input] \"baecker1\"", Screen);
+            Assert.Contains("Pwd: [input] \"Baecker2024\"", Screen);
             Login();
             Do("tap MainMenuView.EinstellungClick", "tap EinstellungView.KategorieClick 1", "tap ContentAppEinstellung.AnmeldungButtonClick");
             Assert.Equal("0", PlayerPrefs.GetString("Save_login"));

@@ -155,6 +155,8 @@ namespace UnityEngine
         internal bool m_awoken, m_started, m_enableSent;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
+
+        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
     }
 
     public class Transform : Component, IEnumerable
