@@ -22,6 +22,20 @@ namespace App.Tests
             return Stored(s => s.BewePos, p => (string)p["ID"] == p_bewe + "-1001-K-" + Day(p_day) + "-" + p_artId);
         }
 
+        /// <summary>Adds an order head of baecker1 to the server's store.</summary>
+        void AddKopf(int p_day, int p_status, decimal p_menge, decimal p_wert)
+        {
+            lock (Server.Store.Sync)
+                Server.Store.BeweKopf.Add(JObject.FromObject(new { ID = "BEST-1001-K-" + Day(p_day), BeweId = "BEST", KompID = 1001, KompTyp = "K", Datum = Day(p_day), Status = p_status, Gesamtmenge = p_menge, Gesamtwert = p_wert }));
+        }
+
+        /// <summary>Adds an order position of baecker1 ("Artikel n", price 1) to the server's store.</summary>
+        void AddPos(int p_day, int p_artId, decimal p_menge)
+        {
+            lock (Server.Store.Sync)
+                Server.Store.BewePos.Add(JObject.FromObject(new { ID = "BEST-1001-K-" + Day(p_day) + "-" + p_artId, BeweId = "BEST", KompID = 1001, KompTyp = "K", Datum = Day(p_day), ArtID = p_artId, ArtBez = "Artikel " + p_artId, Menge = p_menge, Preis = 1m, status = "" }));
+        }
+
         void OpenOrder()
         {
             Login();
@@ -77,8 +91,7 @@ namespace App.Tests
             Assert.DoesNotContain("Gesamtmenge", Screen);
 
             // The calendar of the order's month: red open, green released, blue picked up, marked read in.
-            lock (Server.Store.Sync)
-                Server.Store.BeweKopf.Add(JObject.FromObject(new { ID = "BEST-1001-K-" + Day(5), BeweId = "BEST", KompID = 1001, KompTyp = "K", Datum = Day(5), Status = 3, Gesamtmenge = 1m, Gesamtwert = 1m }));
+            AddKopf(5, 3, 1m, 1m);
             Do("tap BewegungView.PreviousClick", "tap BewegungView.PreviousClick", "tap BewegungView.PreviousClick", "tap BewegungView.OnDateClick");
             Assert.Contains("== popup DatePicker_", Screen);
             var l_days = Player.FindAll(typeof(DatePickerHolder)).Cast<DatePickerHolder>().Where(h => h.TextTag.text != "").ToList();
@@ -212,8 +225,7 @@ namespace App.Tests
             Assert.Equal(40m, (decimal)Kopf(1)["Gesamtmenge"]);
 
             // A position whose article is not in the catalogue is swiped away the same way.
-            lock (Server.Store.Sync)
-                Server.Store.BewePos.Add(JObject.FromObject(new { ID = "BEST-1001-K-" + Day(1) + "-999", BeweId = "BEST", KompID = 1001, KompTyp = "K", Datum = Day(1), ArtID = 999, ArtBez = "Artikel 999", Menge = 5m, Preis = 1m, status = "" }));
+            AddPos(1, 999, 5m);
             Do("click MainMenuView.BestButton");
             Do("swipe " + Row(999));
             Assert.Contains("Gesamtmenge: \"35\"", Screen);
@@ -285,13 +297,11 @@ namespace App.Tests
         {
             // An open order on T+4 (deadline T+3) with an article blocked until T+4, one not
             // delivered on that weekday, one not orderable online and one not in the catalogue.
+            AddKopf(4, 0, 4m, 5m);
+            foreach (int l_art in new[] { 102, 103, 105, 106 })
+                AddPos(4, l_art, 1m);
             lock (Server.Store.Sync)
-            {
-                Server.Store.BeweKopf.Add(JObject.FromObject(new { ID = "BEST-1001-K-" + Day(4), BeweId = "BEST", KompID = 1001, KompTyp = "K", Datum = Day(4), Status = 0, Gesamtmenge = 4m, Gesamtwert = 5m }));
-                foreach (int l_art in new[] { 102, 103, 105, 106 })
-                    Server.Store.BewePos.Add(JObject.FromObject(new { ID = "BEST-1001-K-" + Day(4) + "-" + l_art, BeweId = "BEST", KompID = 1001, KompTyp = "K", Datum = Day(4), ArtID = l_art, ArtBez = "Artikel " + l_art, Menge = 1m, Preis = 1m, status = "" }));
                 Server.Store.Artikel.First(a => (int)a["ArtID"] == 102)["kz_lieftag" + (((int)Server.Today.AddDays(4).DayOfWeek + 6) % 7 + 1)] = false;
-            }
             OpenOrder();
 
             // Today's order is past its deadline; the order of T+2 is released.
