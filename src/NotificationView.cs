@@ -218,7 +218,8 @@ public class NotificationView : MonoBehaviour {
                 }
 
 
-                // Messages outside the search still count as unread.
+                // Messages outside the search still count as unread, and their numbers still
+                // raise the highest one that a new feedback follows.
                 if (l_ok || !m_feedbacks)
                 {
                     if (!m_feedbacks)
