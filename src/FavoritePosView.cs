@@ -197,9 +197,10 @@ public class FavoritePosView : MonoBehaviour
     /// then count created rows, not positions in m_listPos. If several articles match, the last one
     /// wins.
     /// </summary>
-    private void createContent(int p_art_id, string p_bez, decimal p_menge)
+    private void createContent(string p_pos_id, int p_art_id, string p_bez, decimal p_menge)
     {
         ArtikelContent newContent = new ArtikelContent();
+        newContent.PosId = p_pos_id;
 
         foreach (Artikel art in DALSALINConstant.AlleSortedArtikel.Where(x => x.Id == p_art_id))
         {
@@ -517,9 +518,10 @@ public class FavoritePosView : MonoBehaviour
         m_list[p_index].ContentPanel.SetActive(false);
         m_list[p_index].Button.GetComponent<SwipeToDelete>().ReinitAll();
 
-        // Reassigning m_listPos inside the loop does not disturb it, since the loop enumerates the
-        // sequence it started with.
-        foreach (FFMengePos work in m_listPos.Where(f => f.ArtID == m_list[p_index].Art.Id))
+        // The row's own position is found by its id, so another row of the same article keeps its
+        // position. Reassigning m_listPos inside the loop does not disturb it, since the loop
+        // enumerates the sequence it started with.
+        foreach (FFMengePos work in m_listPos.Where(f => f.ID == m_list[p_index].PosId))
         {
             m_undo_pos = work;
             decimal mx = Utils.DecimalParse(work.Menge);
@@ -576,7 +578,7 @@ public class FavoritePosView : MonoBehaviour
                
                 foreach (FFMengePos work in m_listPos)
                 {
-                    createContent(work.ArtID, work.ArtBez, work.Menge);                   
+                    createContent(work.ID, work.ArtID, work.ArtBez, work.Menge);                   
                     
                 }
                 
