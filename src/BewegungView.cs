@@ -230,7 +230,7 @@ public class BewegungView : MonoBehaviour {
             m_askBestNochOffnen = false;
             if(DALSALINConstant.CurrentMeldButton == 1 && m_bestKopf != null) {
                 m_bestHasChanged = true;
-                m_bestKopf.Status = 0;
+                m_bestKopf.Status = (int)DALSALINConstant.BeweStatus.InBearbeitung;
                 if(m_bestKopf.BeweId == "BEST") {
                     ScheduleNotifcation.AddBestNotification(Utils.DateTimeParse(m_bestKopf.Datum));
                 }else if(m_bestKopf.BeweId == "ELIEF") {
@@ -444,11 +444,11 @@ public class BewegungView : MonoBehaviour {
 
     public void showTotal() {
         if(m_bestKopf != null) {
-            if(m_bestKopf.Status == 0) {
+            if(m_bestKopf.Status == (int)DALSALINConstant.BeweStatus.InBearbeitung) {
                 GesamtBild.GetComponent<Image>().color = Color.red;
                 Gesamtmenge.color = Color.white;
                 recalcTotal();
-            } else if(m_bestKopf.Status > 0) {
+            } else if(m_bestKopf.Status > (int)DALSALINConstant.BeweStatus.InBearbeitung) {
                 GesamtBild.GetComponent<Image>().color = Color.green;
                 Gesamtmenge.color = Color.black;
             }
@@ -545,20 +545,20 @@ public class BewegungView : MonoBehaviour {
         String l_retVal = "";
         if(m_bestKopf != null) {
             if(m_bewe_id == "BEST") {
-                if(m_bestKopf.Status == 0) {
+                if(m_bestKopf.Status == (int)DALSALINConstant.BeweStatus.InBearbeitung) {
                     l_retVal = "Bestellung ist noch offen.";
-                } else if(m_bestKopf.Status == 1) {
+                } else if(m_bestKopf.Status == (int)DALSALINConstant.BeweStatus.Freigegeben) {
                     l_retVal = "Bestellung ist freigegeben.";
                 } else {
                     l_retVal = "Bestellung ist abgeholt.";
                 }
             } else {
 
-                if(m_bestKopf.Status == 0) {
+                if(m_bestKopf.Status == (int)DALSALINConstant.BeweStatus.InBearbeitung) {
                     // Builds the text from the title, e.g. "Retouren für" becomes "Retouren sind
                     // noch offen.". Any status above 1 counts as picked up.
                     l_retVal = Title.text.Replace(" für", "") + " sind noch offen.";
-                } else if(m_bestKopf.Status == 1) {
+                } else if(m_bestKopf.Status == (int)DALSALINConstant.BeweStatus.Freigegeben) {
                     l_retVal = Title.text.Replace(" für", "") + " sind freigegeben.";
                 } else {
                     l_retVal = Title.text.Replace(" für", "") + " sind abgeholt.";
@@ -601,7 +601,7 @@ public class BewegungView : MonoBehaviour {
         disableOptions();
         // A reopen is requested only for a released header whose date still allows editing and
         // that carries no import lock. Every other state only explains why it can't be reopened.
-        if(m_bestKopf != null && m_bestKopf.Status == 1) {
+        if(m_bestKopf != null && m_bestKopf.Status == (int)DALSALINConstant.BeweStatus.Freigegeben) {
             if(checkEingabeErlaubt(false, false) && m_bestKopf.KzImportLock == false) {
                 DbManager.Instance.getImportLock(m_bewe_id, DALSALINConstant.CurrentUser.ConnectKompTyp, DALSALINConstant.CurrentUser.ConnectKompId, Utils.ToDEShortDateSting(m_datum));
             }else if(m_bewe_id.IndexOf("BEST") > -1) {
@@ -611,7 +611,7 @@ public class BewegungView : MonoBehaviour {
             } else if(m_bewe_id == "ELIEF") {
                 Utils.ShowMeldung("Bearbeitung gesperrt!", "Lieferavis kann für den " + m_datum.ToShortDateString() + " nicht mehr bearbeitet werden!");
             }
-        } else if(m_bestKopf != null && m_bestKopf.Status == 2) {
+        } else if(m_bestKopf != null && m_bestKopf.Status == (int)DALSALINConstant.BeweStatus.Abgeholt) {
             if(m_bewe_id.IndexOf("BEST") > -1) {
                 Utils.ShowMeldung("Die Bestellung ist gesperrt!", "Bestellung würde schon abgeholt und kann daher nicht mehr für den " + m_datum.ToShortDateString() + " geöffnet werden!");
             } else if(m_bewe_id == "RET") {
@@ -619,7 +619,7 @@ public class BewegungView : MonoBehaviour {
             } else if(m_bewe_id == "ELIEF") {
                 Utils.ShowMeldung("Bearbeitung gesperrt!", "Lieferavis würde schon abgeholt und kann daher nicht mehr für den " + m_datum.ToShortDateString() + " bearbeitet werden!");
             }
-        } else if(m_bestKopf != null && m_bestKopf.Status == 0) {
+        } else if(m_bestKopf != null && m_bestKopf.Status == (int)DALSALINConstant.BeweStatus.InBearbeitung) {
             if(m_bewe_id.IndexOf("BEST") > -1) {
                 Utils.ShowMeldung("", "Bestellung für den " + m_datum.ToShortDateString() + " ist noch nicht freigegeben!");
             } else if(m_bewe_id == "RET") {
@@ -722,17 +722,17 @@ public class BewegungView : MonoBehaviour {
         // Released (1) or picked-up (2) headers are read-only unless this step is skipped, as
         // reOpenBewe does to test the date rules alone.
         if(l_retval == true && p_checkFreigabe == true) {
-            if(m_bestKopf != null && m_bestKopf.Status != 0 && m_bewe_id.IndexOf("BEST") > -1) {
+            if(m_bestKopf != null && m_bestKopf.Status != (int)DALSALINConstant.BeweStatus.InBearbeitung && m_bewe_id.IndexOf("BEST") > -1) {
                 l_retval = false;
                 if(p_showMeld == true) {
                     Utils.ShowMeldung("Die Bestellung ist gesperrt!", "Die Bestellung ist schon freigegeben.\nDie Bestellung kann nicht mehr geändert werden!");
                 }
-            } else if(m_bestKopf != null && m_bestKopf.Status != 0 && m_bewe_id == "RET") {
+            } else if(m_bestKopf != null && m_bestKopf.Status != (int)DALSALINConstant.BeweStatus.InBearbeitung && m_bewe_id == "RET") {
                 l_retval = false;
                 if(p_showMeld == true) {
                     Utils.ShowMeldung("Die Retoure ist gesperrt!", "Eine Retourenerfassung ist nicht mehr möglich. Bitte setzen Sie sich mit ihrem Lieferanten in Verbindung.");
                 }
-            } else if(m_bestKopf != null && m_bestKopf.Status != 0 && m_bewe_id == "ELIEF") {
+            } else if(m_bestKopf != null && m_bestKopf.Status != (int)DALSALINConstant.BeweStatus.InBearbeitung && m_bewe_id == "ELIEF") {
                 l_retval = false;
                 if(p_showMeld == true) {
                     Utils.ShowMeldung("Bearbeitung gesperrt!", "Eine Lieferavis kann nur am Liefertag bearbeitet werden.\nBitte setzen Sie sich mit ihrem Lieferanten in Verbindung.");
@@ -1386,7 +1386,7 @@ public class BewegungView : MonoBehaviour {
         }
         // Open rows are closed, which can ask about typed quantities, only while the list is still
         // editable.
-        if(m_bestKopf != null && m_bestKopf.Status == 0) {
+        if(m_bestKopf != null && m_bestKopf.Status == (int)DALSALINConstant.BeweStatus.InBearbeitung) {
             doCloseAllButCurrent(-1);
         }
 
@@ -1468,7 +1468,7 @@ public class BewegungView : MonoBehaviour {
             m_bestKopf.KompID = DALSALINConstant.CurrentUser.ConnectKompId;
             m_bestKopf.KompTyp = DALSALINConstant.CurrentUser.ConnectKompTyp;
             m_bestKopf.Datum = Utils.ToDEShortDateSting(m_datum);
-            m_bestKopf.Status = 0;
+            m_bestKopf.Status = (int)DALSALINConstant.BeweStatus.InBearbeitung;
             m_bestKopf.Gesamtmenge = l_menge;
             m_bestKopf.Gesamtwert = l_wert;
             m_bestKopf.Benu_LA = DALSALINConstant.CurrentUser.Id;
