@@ -771,10 +771,8 @@ public class BewegungView : MonoBehaviour {
                     // Heights are compared as integers because they are float sizes that are also
                     // tweened; a row counts as closed only at its exact closed height.
                     if((int)p_panel.GetComponent<RectTransform>().rect.height == (int)m_close_height) {
-                        Color l_c3 = DALSALINConstant.HoverPrimaryColor;
-                        Color l_c4 = DALSALINConstant.PrimaryButtonColor;
-                        p_panel.GetComponent<ContentArtikelHolder>().Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = l_c3;
-                        p_panel.GetComponent<ContentArtikelHolder>().setTextColor(l_c4);
+                        p_panel.GetComponent<ContentArtikelHolder>().Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.HoverPrimaryColor;
+                        p_panel.GetComponent<ContentArtikelHolder>().setTextColor(DALSALINConstant.PrimaryButtonColor);
 
                         p_panel.GetComponent<ContentArtikelHolder>().InputPanel.gameObject.SetActive(true);
                         // An open row grows by the 215-pixel input area.
@@ -795,10 +793,8 @@ public class BewegungView : MonoBehaviour {
                         }
 
                     } else {
-                        Color l_c3 = DALSALINConstant.HoverPrimaryColor;
-                        Color l_c4 = DALSALINConstant.PrimaryButtonColor;
-                        p_panel.GetComponent<ContentArtikelHolder>().Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = l_c3;
-                        p_panel.GetComponent<ContentArtikelHolder>().setTextColor(l_c4);
+                        p_panel.GetComponent<ContentArtikelHolder>().Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.HoverPrimaryColor;
+                        p_panel.GetComponent<ContentArtikelHolder>().setTextColor(DALSALINConstant.PrimaryButtonColor);
                     }
                 }
             }
@@ -1243,10 +1239,8 @@ public class BewegungView : MonoBehaviour {
             m_bestKopf.Gesamtwert = m_bestKopf.Gesamtwert + (l_wert * l_preis);
             m_bestKopf.KzGeandert = true;
             showTotal();
-            Color l_c1 = DALSALINConstant.PrimaryColor;
-            Color l_c2 = DALSALINConstant.PrimaryTextColor;
-            p_older.GetComponent<ContentArtikelHolder>().Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = l_c1;
-            p_older.GetComponent<ContentArtikelHolder>().setTextColor(l_c2);
+            p_older.GetComponent<ContentArtikelHolder>().Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
+            p_older.GetComponent<ContentArtikelHolder>().setTextColor(DALSALINConstant.PrimaryTextColor);
             p_older.setMenge();
             p_older.GetComponent<ContentArtikelHolder>().ContentPanel.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, m_close_height);
             p_older.GetComponent<ContentArtikelHolder>().InputPanel.gameObject.SetActive(false);
@@ -1367,10 +1361,8 @@ public class BewegungView : MonoBehaviour {
                                 Utils.AskMeldung("Menge übernehmen", "Sie haben die Menge von Artikel " + m_list[i].Art.Id + " auf Menge " + m_list[i].ContentPanel.GetComponent<ContentArtikelHolder>().Input.Text + " geändert. Wollen Sie die Menge übernehmen?", "Ja", "Nein");
                             }
                         }
-                        Color l_c1 = DALSALINConstant.PrimaryColor;
-                        Color l_c2 = DALSALINConstant.PrimaryTextColor;
-                        m_list[i].Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = l_c1;
-                        m_list[i].ContentPanel.GetComponent<ContentArtikelHolder>().setTextColor(l_c2);
+                        m_list[i].Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
+                        m_list[i].ContentPanel.GetComponent<ContentArtikelHolder>().setTextColor(DALSALINConstant.PrimaryTextColor);
                         m_list[i].ContentPanel.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, m_close_height);
                     }
                 }
