@@ -1143,7 +1143,7 @@ public class BewegungView : MonoBehaviour {
         }
     }
 
-    private void BestellClicked(int p_art_id, ContentArtikelHolder p_older, AdvancedInputField p_input) {
+    private void BestellClicked(int p_art_id, ContentArtikelHolder p_holder, AdvancedInputField p_input) {
         bool l_is_ok = true;
         if(Utils.IsnullOrEmpty(p_input.Text) == true) {
             p_input.Text = "0";
@@ -1184,24 +1184,24 @@ public class BewegungView : MonoBehaviour {
                 // Only orders for users who order in delivery units must be a whole multiple of
                 // the shipping unit. With unit 6, 12 passes and 10 is refused. A unit of 0
                 // disables the check.
-                if(p_older.getVersandeinheit() != 0 && Utils.DecimalParse(p_input.Text) % p_older.getVersandeinheit() != 0) {
+                if(p_holder.getVersandeinheit() != 0 && Utils.DecimalParse(p_input.Text) % p_holder.getVersandeinheit() != 0) {
                     l_is_ok = false;
                     DALSALINConstant.CurrentMeldButton = 0;
                     // Remembered so that Update puts the cursor back into this field once the
                     // message is dismissed.
                     m_goInputField = p_input;
-                    Utils.ShowMeldung("Falsche Liefereinheit (LE)!", "Der Artikel darf nur in Einheiten von " + Utils.FormatNumber(p_older.getVersandeinheit()) + " Stück bestellt werden.");
+                    Utils.ShowMeldung("Falsche Liefereinheit (LE)!", "Der Artikel darf nur in Einheiten von " + Utils.FormatNumber(p_holder.getVersandeinheit()) + " Stück bestellt werden.");
 
                 }
             }
         }
         if(l_is_ok == true) {
-            decimal l_menge, l_preis = 0, l_wert;
+            decimal l_menge, l_preis = 0, l_diff;
             l_menge = 0;
             m_bestHasChanged = true;
             // The position is found through the row's PosId, not the article id. Rows and
             // positions are linked only by that id.
-            foreach(var l_pos in m_bestPos.Where(f => f.ID == p_older.getPosId())) {
+            foreach(var l_pos in m_bestPos.Where(f => f.ID == p_holder.getPosId())) {
                 l_menge = Utils.DecimalParse(l_pos.Menge);
                 l_preis = l_pos.Preis;
 
@@ -1210,41 +1210,41 @@ public class BewegungView : MonoBehaviour {
                 } else {
                     l_pos.Menge = 0;
                 }
-                l_wert = Utils.DecimalParse(p_input.Text) - l_menge;
-                if(l_wert != 0) {
-                    if(p_older.getStatus() != null) {
+                l_diff = Utils.DecimalParse(p_input.Text) - l_menge;
+                if(l_diff != 0) {
+                    if(p_holder.getStatus() != null) {
                         // A changed quantity prefixes "M" to a favourite or standing-order status,
                         // e.g. "FAV:12" becomes "MFAV:12". changePos shows the change marker for
                         // such statuses and setMengeAusFavFbes strips the prefix again. An already
                         // prefixed "MFAV…" no longer starts with "FAV", so the prefix is never
                         // doubled. "FBES" also matches "FBEST".
-                        if(p_older.getStatus().StartsWith("FBES") || p_older.getStatus().StartsWith("FAV")) {
-                            p_older.setStatus("M" + p_older.getStatus());
+                        if(p_holder.getStatus().StartsWith("FBES") || p_holder.getStatus().StartsWith("FAV")) {
+                            p_holder.setStatus("M" + p_holder.getStatus());
                         }
                     } else {
                         if(m_bewe_id == "ELIEF") {
-                            p_older.setStatus("MELIEF");
+                            p_holder.setStatus("MELIEF");
                         } else {
-                            p_older.setStatus("M");
+                            p_holder.setStatus("M");
                         }
                     }
                 }
-                l_pos.Status = p_older.getStatus();
+                l_pos.Status = p_holder.getStatus();
             }
             // The header totals change by the delta only. Example: old quantity 4, new 10, price
             // 2.50 gives +6 in quantity and +15.00 in value. If no position matches the row, the
             // old quantity and price count as 0.
-            l_wert = Utils.DecimalParse(p_input.Text) - l_menge;
-            m_bestKopf.Gesamtmenge = m_bestKopf.Gesamtmenge + l_wert;
-            m_bestKopf.Gesamtwert = m_bestKopf.Gesamtwert + (l_wert * l_preis);
+            l_diff = Utils.DecimalParse(p_input.Text) - l_menge;
+            m_bestKopf.Gesamtmenge = m_bestKopf.Gesamtmenge + l_diff;
+            m_bestKopf.Gesamtwert = m_bestKopf.Gesamtwert + (l_diff * l_preis);
             m_bestKopf.KzGeandert = true;
             showTotal();
-            p_older.GetComponent<ContentArtikelHolder>().Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
-            p_older.GetComponent<ContentArtikelHolder>().setTextColor(DALSALINConstant.PrimaryTextColor);
-            p_older.setMenge();
-            p_older.GetComponent<ContentArtikelHolder>().ContentPanel.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, m_close_height);
-            p_older.GetComponent<ContentArtikelHolder>().InputPanel.gameObject.SetActive(false);
-            if(l_wert != 0) {
+            p_holder.GetComponent<ContentArtikelHolder>().Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
+            p_holder.GetComponent<ContentArtikelHolder>().setTextColor(DALSALINConstant.PrimaryTextColor);
+            p_holder.setMenge();
+            p_holder.GetComponent<ContentArtikelHolder>().ContentPanel.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, m_close_height);
+            p_holder.GetComponent<ContentArtikelHolder>().InputPanel.gameObject.SetActive(false);
+            if(l_diff != 0) {
                 WKorbButton.GetComponent<Animator>().Play("wkorb");
             }
         }
