@@ -506,17 +506,17 @@ public class BewegungView : MonoBehaviour {
     /// </summary>
     public void CreateDummy() {
         m_index_dummy = m_index;
-        for(int a = 0; a < 8; a++) {
-            GameObject l_other = Instantiate(ContentPrefabDummy, ContentList, false);
-            l_other.GetComponent<ContentArtikelHolder>().Button.AddEventListener2(m_index, l_other.GetComponent<ContentArtikelHolder>().ContentPanel, ItemDummyClicked);
+        for(int l_i = 0; l_i < 8; l_i++) {
+            GameObject l_go = Instantiate(ContentPrefabDummy, ContentList, false);
+            l_go.GetComponent<ContentArtikelHolder>().Button.AddEventListener2(m_index, l_go.GetComponent<ContentArtikelHolder>().ContentPanel, ItemDummyClicked);
             ArtikelContent l_li = new ArtikelContent();
-            l_li.ContentPanel = l_other.GetComponent<ContentArtikelHolder>().ContentPanel;
-            l_li.InputPanel = l_other.GetComponent<ContentArtikelHolder>().InputPanel;
-            l_li.MengeField = l_other.GetComponent<ContentArtikelHolder>().Menge;
-            l_li.BezField = l_other.GetComponent<ContentArtikelHolder>().Bezeichnung;
-            l_li.Button = l_other.GetComponent<ContentArtikelHolder>().Button;
-            l_li.InfoTextImage = l_other.GetComponent<ContentArtikelHolder>().InfoTextImage;
-            l_li.ChangeImage = l_other.GetComponent<ContentArtikelHolder>().ChangeImage;
+            l_li.ContentPanel = l_go.GetComponent<ContentArtikelHolder>().ContentPanel;
+            l_li.InputPanel = l_go.GetComponent<ContentArtikelHolder>().InputPanel;
+            l_li.MengeField = l_go.GetComponent<ContentArtikelHolder>().Menge;
+            l_li.BezField = l_go.GetComponent<ContentArtikelHolder>().Bezeichnung;
+            l_li.Button = l_go.GetComponent<ContentArtikelHolder>().Button;
+            l_li.InfoTextImage = l_go.GetComponent<ContentArtikelHolder>().InfoTextImage;
+            l_li.ChangeImage = l_go.GetComponent<ContentArtikelHolder>().ChangeImage;
 
             m_list.Add(l_li);
             m_index++;
