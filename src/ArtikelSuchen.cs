@@ -192,11 +192,8 @@ public class ArtikelSuchen : MonoBehaviour
                             "Nein");
                     }
 
-                    Color primaryColor = DALSALINConstant.PrimaryColor;
-                    Color primaryTextColor = DALSALINConstant.PrimaryTextColor;
-
-                    m_list[i].Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = primaryColor;
-                    m_list[i].ContentPanel.GetComponent<ContentArtikelHolder>().setTextColor(primaryTextColor);
+                    m_list[i].Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
+                    m_list[i].ContentPanel.GetComponent<ContentArtikelHolder>().setTextColor(DALSALINConstant.PrimaryTextColor);
 
                     m_list[i].ContentPanel.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, m_close_height);
                 }
@@ -932,11 +929,8 @@ public class ArtikelSuchen : MonoBehaviour
 
             p_older.setMenge();
 
-            Color primaryColor = DALSALINConstant.PrimaryColor;
-            Color primaryTextColor = DALSALINConstant.PrimaryTextColor;
-
-            p_older.GetComponent<ContentArtikelHolder>().Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = primaryColor;
-            p_older.GetComponent<ContentArtikelHolder>().setTextColor(primaryTextColor);
+            p_older.GetComponent<ContentArtikelHolder>().Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
+            p_older.GetComponent<ContentArtikelHolder>().setTextColor(DALSALINConstant.PrimaryTextColor);
             p_older.GetComponent<ContentArtikelHolder>().ContentPanel.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, m_close_height);
             p_older.GetComponent<ContentArtikelHolder>().InputPanel.SetActive(false);
         }
@@ -1119,11 +1113,8 @@ public class ArtikelSuchen : MonoBehaviour
 
                         p_panel.GetComponent<RectTransform>().DOSizeDelta(new Vector2(p_panel.GetComponent<RectTransform>().sizeDelta.x, m_open_height), 0.2f);
 
-                        Color hoverPrimaryColor = DALSALINConstant.HoverPrimaryColor;
-                        Color primaryButtonColor = DALSALINConstant.PrimaryButtonColor;
-
-                        p_panel.GetComponent<ContentArtikelHolder>().Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = hoverPrimaryColor;
-                        p_panel.GetComponent<ContentArtikelHolder>().setTextColor(primaryButtonColor);
+                        p_panel.GetComponent<ContentArtikelHolder>().Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.HoverPrimaryColor;
+                        p_panel.GetComponent<ContentArtikelHolder>().setTextColor(DALSALINConstant.PrimaryButtonColor);
 
                         p_input.Text = Utils.FormatNumber(m_list[p_itemIndex].MengeField.text);
                         if (p_input.Text == "0")
@@ -1140,11 +1131,8 @@ public class ArtikelSuchen : MonoBehaviour
                     }
                     else
                     {
-                        Color hoverPrimaryColor = DALSALINConstant.HoverPrimaryColor;
-                        Color primaryButtonColor = DALSALINConstant.PrimaryButtonColor;
-
-                        p_panel.GetComponent<ContentArtikelHolder>().Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = hoverPrimaryColor;
-                        p_panel.GetComponent<ContentArtikelHolder>().setTextColor(primaryButtonColor);
+                        p_panel.GetComponent<ContentArtikelHolder>().Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.HoverPrimaryColor;
+                        p_panel.GetComponent<ContentArtikelHolder>().setTextColor(DALSALINConstant.PrimaryButtonColor);
                     }
                 }
             }
