@@ -992,7 +992,7 @@ public class ArtikelSuchen : MonoBehaviour
                             Status = m_list[i].ContentPanel.GetComponent<ContentArtikelHolder>().getStatus()
                         };
                         menge += Utils.DecimalParse(pos.Menge);
-                        wert += Utils.DecimalParse(pos.Menge) * (decimal)m_list[i].Art.Preis;
+                        wert += Utils.DecimalParse(pos.Menge) * m_list[i].Art.Preis;
 
                         list.Add(pos);
                     }
@@ -1054,7 +1054,7 @@ public class ArtikelSuchen : MonoBehaviour
                             ArtBez = m_list[i].Art.Bezeichnung,
                             Menge = Utils.DecimalParse(m_list[i].MengeField.text)
                         };
-                        menge += (decimal)pos.Menge;
+                        menge += pos.Menge;
 
                         list.Add(pos);
                     }
