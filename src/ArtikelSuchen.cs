@@ -1009,7 +1009,7 @@ public class ArtikelSuchen : MonoBehaviour
                 KompID = DALSALINConstant.CurrentUser.ConnectKompId,
                 KompTyp = DALSALINConstant.CurrentUser.ConnectKompTyp,
                 Datum = Utils.ToDEShortDateSting(m_bewegung.getDatum()),
-                Status = 0,
+                Status = (int)DALSALINConstant.BeweStatus.InBearbeitung,
                 Gesamtmenge = menge,
                 Gesamtwert = wert,
                 Benu_LA = DALSALINConstant.CurrentUser.Id,
