@@ -886,7 +886,7 @@ public class ArtikelSuchen : MonoBehaviour
         }
     }
 
-    private void BestellClicked(int p_art_id, ContentArtikelHolder p_older)
+    private void BestellClicked(int p_art_id, ContentArtikelHolder p_holder)
     {
         bool doSetMenge = true;
 
@@ -895,14 +895,14 @@ public class ArtikelSuchen : MonoBehaviour
             if (m_bewe_id == "BEST" ||
                 m_bewe_id == "FAV")
             {
-                if (p_older.getVersandeinheit() != 0 &&
-                    Utils.DecimalParse(p_older.GetComponent<ContentArtikelHolder>().Input.Text) % p_older.getVersandeinheit() != 0)
+                if (p_holder.getVersandeinheit() != 0 &&
+                    Utils.DecimalParse(p_holder.GetComponent<ContentArtikelHolder>().Input.Text) % p_holder.getVersandeinheit() != 0)
                 {
                     DALSALINConstant.CurrentMeldButton = 0;
 
-                    m_goInputField = p_older.GetComponent<ContentArtikelHolder>().Input;
+                    m_goInputField = p_holder.GetComponent<ContentArtikelHolder>().Input;
                     Utils.ShowMeldung("Falsche Liefereinheit (LE)!",
-                        string.Format("Der Artikel darf nur in Einheiten von {0} Stück bestellt werden.", Utils.FormatNumber(p_older.getVersandeinheit())),
+                        string.Format("Der Artikel darf nur in Einheiten von {0} Stück bestellt werden.", Utils.FormatNumber(p_holder.getVersandeinheit())),
                         true);
                     doSetMenge = false;
                 }
@@ -911,28 +911,28 @@ public class ArtikelSuchen : MonoBehaviour
 
         if (doSetMenge)
         {
-            if (p_older.getDiff() != 0)
+            if (p_holder.getDiff() != 0)
             {
-                if (p_older.getStatus() != null)
+                if (p_holder.getStatus() != null)
                 {
-                    if (p_older.getStatus().StartsWith("FBES") ||
-                        p_older.getStatus().StartsWith("FAV"))
+                    if (p_holder.getStatus().StartsWith("FBES") ||
+                        p_holder.getStatus().StartsWith("FAV"))
                     {
-                        p_older.setStatus("M" + p_older.getStatus());
+                        p_holder.setStatus("M" + p_holder.getStatus());
                     }
                 }
                 else
                 {
-                    p_older.setStatus("M");
+                    p_holder.setStatus("M");
                 }
             }
 
-            p_older.setMenge();
+            p_holder.setMenge();
 
-            p_older.GetComponent<ContentArtikelHolder>().Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
-            p_older.GetComponent<ContentArtikelHolder>().setTextColor(DALSALINConstant.PrimaryTextColor);
-            p_older.GetComponent<ContentArtikelHolder>().ContentPanel.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, m_close_height);
-            p_older.GetComponent<ContentArtikelHolder>().InputPanel.SetActive(false);
+            p_holder.GetComponent<ContentArtikelHolder>().Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
+            p_holder.GetComponent<ContentArtikelHolder>().setTextColor(DALSALINConstant.PrimaryTextColor);
+            p_holder.GetComponent<ContentArtikelHolder>().ContentPanel.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, m_close_height);
+            p_holder.GetComponent<ContentArtikelHolder>().InputPanel.SetActive(false);
         }
     }
 
