@@ -375,7 +375,7 @@ public class ArtikelSuchen : MonoBehaviour
         bool zuordFound = false;
         bool liefTagFound = false;
 
-        bool kateFirstTime = true;
+        bool zuordFirstTime = true;
 
         int artikel_gefunden = 0;
 
@@ -451,7 +451,7 @@ public class ArtikelSuchen : MonoBehaviour
                     lieftag = false;
                     liefTagFound = false;
 
-                    kateFirstTime = true;
+                    zuordFirstTime = true;
 
                     if (m_filter_list != null && m_filter_list.Count > 0)
                     {
@@ -553,9 +553,9 @@ public class ArtikelSuchen : MonoBehaviour
                             {
                                 zuordnung = true;
 
-                                if (kateFirstTime || zuordFound)
+                                if (zuordFirstTime || zuordFound)
                                 {
-                                    kateFirstTime = false;
+                                    zuordFirstTime = false;
                                     bool hasValueFound = false;
 
                                     if (m_filter_list[j].Detail == "SA")
