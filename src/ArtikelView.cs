@@ -246,12 +246,12 @@ public class ArtikelView : MonoBehaviour
 
     IEnumerator GetTexture(string p_bildName)
     {
-        string url = "";
+        string port = "";
         if (Utils.IntParse(DALSALINConstant.CurrentAppInfo.BildPort) != 0)
         {
-            url = ":" + DALSALINConstant.CurrentAppInfo.BildPort;
+            port = ":" + DALSALINConstant.CurrentAppInfo.BildPort;
         }
-        using (UnityWebRequest uwr = UnityWebRequestTexture.GetTexture("https://images.shop.example"+url+"/bbImages/"+DALSALINConstant.CurrentKundeID+"/Artikel/"+ p_bildName))
+        using (UnityWebRequest uwr = UnityWebRequestTexture.GetTexture("https://images.shop.example"+port+"/bbImages/"+DALSALINConstant.CurrentKundeID+"/Artikel/"+ p_bildName))
         {
             yield return uwr.SendWebRequest();
 
