@@ -488,19 +488,19 @@ public class Artikel
         bool sperre = false;
         if (m_list_sperre != null)
         {
-            foreach (ArtikelSperre para in this.m_list_sperre)
+            foreach (ArtikelSperre artikelSperre in this.m_list_sperre)
             {
-                if (Utils.IsnullOrEmpty(para.gilt_bis) && Utils.DateTimeParse(para.gilt_ab) <= p_datum)
+                if (Utils.IsnullOrEmpty(artikelSperre.gilt_bis) && Utils.DateTimeParse(artikelSperre.gilt_ab) <= p_datum)
                 {
                     sperre = true;
                     break;
                 }
-                if (Utils.DateTimeParse(para.gilt_ab) <= p_datum && Utils.DateTimeParse(para.gilt_bis) >= p_datum)
+                if (Utils.DateTimeParse(artikelSperre.gilt_ab) <= p_datum && Utils.DateTimeParse(artikelSperre.gilt_bis) >= p_datum)
                 {
                     sperre = true;
                     if (p_showMeldung)
                     {
-                        Utils.ShowMeldung("Artikel gesperrt", String.Format("Der Artikel {0} ist bis {1} gesperrt!", this.m_id, para.gilt_bis), true);
+                        Utils.ShowMeldung("Artikel gesperrt", String.Format("Der Artikel {0} ist bis {1} gesperrt!", this.m_id, artikelSperre.gilt_bis), true);
                         
                     }
                     break;
