@@ -187,10 +187,10 @@ public class DbManager : MonoBehaviour
 		l_data.OldPwd = DALSALINConstant.CurrentUser.Pwd;
 		l_data.NewPwd = p_pwd;
 		m_currentPWD = p_pwd;
-		string l_Pwd = JsonConvert.SerializeObject(l_data, new Newtonsoft.Json.JsonSerializerSettings
+		string l_pwdJSON = JsonConvert.SerializeObject(l_data, new Newtonsoft.Json.JsonSerializerSettings
 		{ ReferenceLoopHandling = Newtonsoft.Json.ReferenceLoopHandling.Ignore });
 		Dictionary<string, string> message = new Dictionary<string, string>{
-			{ "changeUserPwd#"+DALSALINConstant.CurrentKundeID.ToString(), l_Pwd }};
+			{ "changeUserPwd#"+DALSALINConstant.CurrentKundeID.ToString(), l_pwdJSON }};
 
 		string json_data = JsonConvert.SerializeObject(message, new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore });
 
@@ -207,10 +207,10 @@ public class DbManager : MonoBehaviour
 		p_kopf.Benu_LA = DALSALINConstant.CurrentUser.Id;
 		p_kopf.LA_Datum = DateTime.Now;
 
-		string l_userJSON = JsonConvert.SerializeObject(p_kopf, new Newtonsoft.Json.JsonSerializerSettings
+		string l_kopfJSON = JsonConvert.SerializeObject(p_kopf, new Newtonsoft.Json.JsonSerializerSettings
 		{ ReferenceLoopHandling = Newtonsoft.Json.ReferenceLoopHandling.Ignore });
 		Dictionary<string, string> message = new Dictionary<string, string>{
-			{ "importFavoritKopf#"+DALSALINConstant.CurrentKundeID.ToString(), l_userJSON }};
+			{ "importFavoritKopf#"+DALSALINConstant.CurrentKundeID.ToString(), l_kopfJSON }};
 
 		string json_data = JsonConvert.SerializeObject(message, new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore });
 
@@ -273,10 +273,10 @@ public class DbManager : MonoBehaviour
 			p_kopf.Benu_LA = DALSALINConstant.CurrentUser.Id;
 			p_kopf.LA_Datum = DateTime.Now;
 
-			string l_userJSON = JsonConvert.SerializeObject(p_kopf, new Newtonsoft.Json.JsonSerializerSettings
+			string l_kopfJSON = JsonConvert.SerializeObject(p_kopf, new Newtonsoft.Json.JsonSerializerSettings
 			{ ReferenceLoopHandling = Newtonsoft.Json.ReferenceLoopHandling.Ignore });
 			Dictionary<string, string> message = new Dictionary<string, string>{
-			{ "importBewegungKopf#"+DALSALINConstant.CurrentKundeID.ToString(), l_userJSON }};
+			{ "importBewegungKopf#"+DALSALINConstant.CurrentKundeID.ToString(), l_kopfJSON }};
 
 			string json_data = JsonConvert.SerializeObject(message, new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore });
 
@@ -364,10 +364,10 @@ public class DbManager : MonoBehaviour
 		Debug.Log(p_function);
 		if (!Utils.IsnullOrEmpty(p_param))
 		{
-			string l_loginJSON = JsonConvert.SerializeObject(p_param, new Newtonsoft.Json.JsonSerializerSettings
+			string l_paramJSON = JsonConvert.SerializeObject(p_param, new Newtonsoft.Json.JsonSerializerSettings
 			{ ReferenceLoopHandling = Newtonsoft.Json.ReferenceLoopHandling.Ignore });
 			Dictionary<string, string> message = new Dictionary<string, string>{
-			{ p_function+"#"+DALSALINConstant.CurrentKundeID.ToString(), l_loginJSON }};
+			{ p_function+"#"+DALSALINConstant.CurrentKundeID.ToString(), l_paramJSON }};
 
 			string json_data = JsonConvert.SerializeObject(message, new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore });
 
