@@ -209,9 +209,6 @@ public class ContentArtikelHolder : MonoBehaviour
 
     public void InPutDeSelect()
     {
-        Color primColor = DALSALINConstant.PrimaryColor;
-        Color primTextColor = DALSALINConstant.PrimaryTextColor;
-
         DALSALINConstant.CurrentArtPanelIndex = -1;
     }
     public decimal getVersandeinheit()
