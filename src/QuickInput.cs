@@ -290,7 +290,7 @@ public class QuickInput : MonoBehaviour
                             KompID = DALSALINConstant.CurrentUser.ConnectKompId,
                             KompTyp = DALSALINConstant.CurrentUser.ConnectKompTyp,
                             Datum = Utils.ToDEShortDateSting(BewegungView.Instance.getDatum()),
-                            Status = 0,
+                            Status = (int)DALSALINConstant.BeweStatus.InBearbeitung,
                             Gesamtmenge = 0,
                             Gesamtwert = 0,
                             Benu_LA = DALSALINConstant.CurrentUser.Id,
