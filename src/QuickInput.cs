@@ -263,7 +263,7 @@ public class QuickInput : MonoBehaviour
                 }
                 else
                 {
-                    BewePos c = new BewePos
+                    BewePos newPos = new BewePos
                     {
                         ID = BewegungView.Instance.BeweID + "-" + DALSALINConstant.CurrentUser.ConnectKompId.ToString() + "-" + DALSALINConstant.CurrentUser.ConnectKompTyp + "-" + Utils.ToDEShortDateSting(BewegungView.Instance.getDatum()) + "-" + Artikel.Text,
                         BeweID = BewegungView.Instance.BeweID,
@@ -305,13 +305,13 @@ public class QuickInput : MonoBehaviour
                         }
                     }
 
-                    List<BewePos> l = BewegungView.Instance.BestPosition.ToList();
-                    l.Add(c);
-                    BewegungView.Instance.sortList(l);
+                    List<BewePos> posList = BewegungView.Instance.BestPosition.ToList();
+                    posList.Add(newPos);
+                    BewegungView.Instance.sortList(posList);
                     BewegungView.Instance.setHasChanged();
                     //Muss nach der zuweisung an das array mit linq
                     BewegungView.Instance.KillDummy();
-                    BewegungView.Instance.CreateContent(c.ID, Utils.IntParse(Artikel.Text), ArtikelBezeichnung.text, Utils.DecimalParse(Menge.Text), Utils.DecimalParse(Preis.text.Replace(" ", "").Replace(DALSALINConstant.CurrentUser.Waer_Kurz, "")), "", "", 0, 0);
+                    BewegungView.Instance.CreateContent(newPos.ID, Utils.IntParse(Artikel.Text), ArtikelBezeichnung.text, Utils.DecimalParse(Menge.Text), Utils.DecimalParse(Preis.text.Replace(" ", "").Replace(DALSALINConstant.CurrentUser.Waer_Kurz, "")), "", "", 0, 0);
                     BewegungView.Instance.CreateDummy();
                     BewegungView.Instance.setTotal(Utils.DecimalParse(Menge.Text), Utils.DecimalParse(Menge.Text) * Utils.DecimalParse(Preis.text.Replace(" ", "").Replace(DALSALINConstant.CurrentUser.Waer_Kurz, "")));
                 }
