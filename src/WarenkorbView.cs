@@ -200,8 +200,7 @@ public class WarenkorbView : MonoBehaviour
             foreach (BewePos Pos in p_bewegung.BestPosition)
             {
                 // A position whose ArtID matches no article adds nothing to any total or row.
-                IEnumerable<Artikel> query2 = DALSALINConstant.AlleSortedArtikel.Where(x => x.Id == Pos.ArtID);
-                foreach (Artikel Art in query2)
+                foreach (Artikel Art in DALSALINConstant.AlleSortedArtikel.Where(x => x.Id == Pos.ArtID))
                 {
                     bool founded = false;
                     for (int i = 0; i < m_list_grp.Count; i++)
@@ -263,8 +262,7 @@ public class WarenkorbView : MonoBehaviour
                     createKategorieContent(grp.Title, grp.Anzahl, grp.Wert, grp.Id);
                     // The order of children in ContentList is the display order, so each group's
                     // positions are created right after its category row.
-                    IEnumerable<SummeContent> query_lj2 = query_art.Where(x => x.Id == grp.Id);
-                    foreach (SummeContent art in query_lj2)
+                    foreach (SummeContent art in query_art.Where(x => x.Id == grp.Id))
                     {
                         createPosContent(art.Title, art.Anzahl, art.Wert, grp.Id);
                     }
