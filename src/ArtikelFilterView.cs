@@ -537,26 +537,26 @@ public class ArtikelFilterView : MonoBehaviour
 
     private void createLiefertagContent()
     {
-        GameObject createLiefertagContentObj = Instantiate(ContentLiefertag, ContentList);
-        createLiefertagContentObj.SetActive(false);
+        GameObject liefertagContentObj = Instantiate(ContentLiefertag, ContentList);
+        liefertagContentObj.SetActive(false);
 
-        int anzahl = 0;
-        foreach (SwitchToggle s in createLiefertagContentObj.GetComponent<ContentArtikelLiefertagFilter>().ListToggle)
+        int tagIndex = 0;
+        foreach (SwitchToggle s in liefertagContentObj.GetComponent<ContentArtikelLiefertagFilter>().ListToggle)
         {
             if (m_list != null)
             {
                 for (int i = 0; i < m_list.Count; i++)
                 {
-                    if (m_list[i].Function == 4 && m_list[i].Value == "t" + anzahl.ToString())
+                    if (m_list[i].Function == 4 && m_list[i].Value == "t" + tagIndex.ToString())
                     {
                         s.UnityToggle.isOn = true;
                     }
                 }
             }
-            s.UnityToggle.name = "t" + anzahl.ToString();
-            s.UnityToggle.onValueChanged.AddListener((bool a) => { OnLiefertagSwitch(s.UnityToggle); });
+            s.UnityToggle.name = "t" + tagIndex.ToString();
+            s.UnityToggle.onValueChanged.AddListener((bool isOn) => { OnLiefertagSwitch(s.UnityToggle); });
 
-            anzahl++;
+            tagIndex++;
         }
     }
 
