@@ -131,11 +131,11 @@ public class LieferuebersichtView : MonoBehaviour
             }
             else
             {
-                if (m_bestKopf.Status == 0)
+                if (m_bestKopf.Status == (int)DALSALINConstant.BeweStatus.InBearbeitung)
                 {
                     Info.text = "Bestellung ist noch offen.";
                 }
-                else if (m_bestKopf.Status == 1)
+                else if (m_bestKopf.Status == (int)DALSALINConstant.BeweStatus.Freigegeben)
                 {
                     Info.text = "Bestellung ist freigegeben.";
                 }
