@@ -242,13 +242,13 @@ public class EinstellungView : MonoBehaviour
     /// </summary>
     public void createContentFeedback()
     {
-        GameObject l_cont2 = Instantiate(ContentUberAppHeaderPrefab, ContentList);
-        l_cont2.GetComponent<ContentUberAppHolder>().SetData(4, "Feedback an meine Bäckerei", "");
-        l_cont2.SetActive(false);
+        GameObject l_contFeedback = Instantiate(ContentUberAppHeaderPrefab, ContentList);
+        l_contFeedback.GetComponent<ContentUberAppHolder>().SetData(4, "Feedback an meine Bäckerei", "");
+        l_contFeedback.SetActive(false);
 
-        GameObject l_cont4 = Instantiate(ContentUberAppHeaderPrefab, ContentList);
-        l_cont4.GetComponent<ContentUberAppHolder>().SetData(5, "Feedback Historie", "");
-        l_cont4.SetActive(false);
+        GameObject l_contHistorie = Instantiate(ContentUberAppHeaderPrefab, ContentList);
+        l_contHistorie.GetComponent<ContentUberAppHolder>().SetData(5, "Feedback Historie", "");
+        l_contHistorie.SetActive(false);
     }
 
     /// <summary>
