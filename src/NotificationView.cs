@@ -280,16 +280,16 @@ public class NotificationView : MonoBehaviour {
         disableOptions();
     }
 
-    public void setBewePos(List<Notification> p_pos)
+    public void setBewePos(List<Notification> p_notifs)
     {
         m_listNotif = null;
 
-        if (p_pos != null)
-            m_listNotif = from x in p_pos
+        if (p_notifs != null)
+            m_listNotif = from x in p_notifs
                           orderby x.getDatum() descending
                           select x;
 
-        if (p_pos == null || p_pos.Count == 0)
+        if (p_notifs == null || p_notifs.Count == 0)
         {
             ClearPos();
         }
