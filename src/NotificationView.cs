@@ -390,24 +390,24 @@ public class NotificationView : MonoBehaviour {
         }
     }
 
-    private void OnEndDrag(int p_id)
+    private void OnEndDrag(int p_index)
     {
-        deletePos(p_id);
+        deletePos(p_index);
     }
 
-    private void deletePos(int p_id)
+    private void deletePos(int p_index)
     {
-        if (m_list[p_id].GetComponent<ContentNotifKopfHolder>().getNofif().KzGelesen == false)
+        if (m_list[p_index].GetComponent<ContentNotifKopfHolder>().getNofif().KzGelesen == false)
         {
             DALSALINConstant.AnzahlUngelesenNotif -= 1;
         }
 
-        m_list[p_id].GetComponent<ContentNotifKopfHolder>().Button.GetComponent<SwipeToDelete>().ReinitAll();
-        m_list[p_id].GetComponent<ContentNotifKopfHolder>().getNofif().KzGeloescht = true;
-        m_list[p_id].GetComponent<ContentNotifKopfHolder>().getNofif().KzImport = false;
-        m_list[p_id].GetComponent<ContentNotifKopfHolder>().ContentPanel.gameObject.SetActive(false);
+        m_list[p_index].GetComponent<ContentNotifKopfHolder>().Button.GetComponent<SwipeToDelete>().ReinitAll();
+        m_list[p_index].GetComponent<ContentNotifKopfHolder>().getNofif().KzGeloescht = true;
+        m_list[p_index].GetComponent<ContentNotifKopfHolder>().getNofif().KzImport = false;
+        m_list[p_index].GetComponent<ContentNotifKopfHolder>().ContentPanel.gameObject.SetActive(false);
 
-        m_undo_index = p_id;
+        m_undo_index = p_index;
         if (UIPopupManager.IsInQueue("Del_Undo"))
         {
             UIPopupManager.HideCurrentVisiblePopup();
