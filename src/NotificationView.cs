@@ -335,9 +335,7 @@ public class NotificationView : MonoBehaviour {
             //Ausgehend von der Y Position des Mausklicks das Filter Panel einblenden
             m_FilterPanel_visible = true;
 
-            var LocalPos = m_mouseDownPosition.y - 50;
-
-            FilterPanel.transform.position = new Vector3(Screen.safeArea.width / 2 - 50, LocalPos, m_mouseDownPosition.z);
+            FilterPanel.transform.position = new Vector3(Screen.safeArea.width / 2 - 50, m_mouseDownPosition.y - 50, m_mouseDownPosition.z);
 
             FilterPanel.GetComponent<RectTransform>().sizeDelta = new Vector2(FilterPanel.GetComponent<RectTransform>().sizeDelta.x, 0f);
             FilterPanel.SetActive(true);
