@@ -49,13 +49,13 @@ public class BestellUhrzeitView : MonoBehaviour
         }
         CreateContent("<b>Bestelltag</b>", "<b>Bestellannahmetag</b>", "<b>Uhrzeit</b>");
 
-        CreateContent("Montag",getBestellannahmetag(1, (decimal)DALSALINConstant.CurrentKunde.BestLimitTage1), DALSALINConstant.CurrentKunde.MaxBestellUhrzeit1);
-        CreateContent("Dienstag",getBestellannahmetag(2, (decimal)DALSALINConstant.CurrentKunde.BestLimitTage2), DALSALINConstant.CurrentKunde.MaxBestellUhrzeit2);
-        CreateContent("Mittwoch",getBestellannahmetag(3, (decimal)DALSALINConstant.CurrentKunde.BestLimitTage3), DALSALINConstant.CurrentKunde.MaxBestellUhrzeit3);
-        CreateContent("Donnerstag",getBestellannahmetag(4, (decimal)DALSALINConstant.CurrentKunde.BestLimitTage4), DALSALINConstant.CurrentKunde.MaxBestellUhrzeit4);
-        CreateContent("Freitag",getBestellannahmetag(5, (decimal)DALSALINConstant.CurrentKunde.BestLimitTage5), DALSALINConstant.CurrentKunde.MaxBestellUhrzeit5);
-        CreateContent("Samstag",getBestellannahmetag(6, (decimal)DALSALINConstant.CurrentKunde.BestLimitTage6), DALSALINConstant.CurrentKunde.MaxBestellUhrzeit6);
-        CreateContent("Sonntag",getBestellannahmetag(7, (decimal)DALSALINConstant.CurrentKunde.BestLimitTage7), DALSALINConstant.CurrentKunde.MaxBestellUhrzeit7);
+        CreateContent("Montag",getBestellannahmetag(1, DALSALINConstant.CurrentKunde.BestLimitTage1), DALSALINConstant.CurrentKunde.MaxBestellUhrzeit1);
+        CreateContent("Dienstag",getBestellannahmetag(2, DALSALINConstant.CurrentKunde.BestLimitTage2), DALSALINConstant.CurrentKunde.MaxBestellUhrzeit2);
+        CreateContent("Mittwoch",getBestellannahmetag(3, DALSALINConstant.CurrentKunde.BestLimitTage3), DALSALINConstant.CurrentKunde.MaxBestellUhrzeit3);
+        CreateContent("Donnerstag",getBestellannahmetag(4, DALSALINConstant.CurrentKunde.BestLimitTage4), DALSALINConstant.CurrentKunde.MaxBestellUhrzeit4);
+        CreateContent("Freitag",getBestellannahmetag(5, DALSALINConstant.CurrentKunde.BestLimitTage5), DALSALINConstant.CurrentKunde.MaxBestellUhrzeit5);
+        CreateContent("Samstag",getBestellannahmetag(6, DALSALINConstant.CurrentKunde.BestLimitTage6), DALSALINConstant.CurrentKunde.MaxBestellUhrzeit6);
+        CreateContent("Sonntag",getBestellannahmetag(7, DALSALINConstant.CurrentKunde.BestLimitTage7), DALSALINConstant.CurrentKunde.MaxBestellUhrzeit7);
 
         bool bestBefore = true;
         if (DALSALINConstant.CurrentKunde.BestellLimit != null && DALSALINConstant.CurrentKunde.BestellLimit.Count > 0)
