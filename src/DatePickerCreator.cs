@@ -126,19 +126,19 @@ public class DatePickerCreator : MonoBehaviour
             {
                 if (Utils.DateTimeParse(item.Datum)== monthStart.AddDays(i))
                 {
-                    if (item.Status == 0)
+                    if (item.Status == (int)DALSALINConstant.BeweStatus.InBearbeitung)
 					{
                         beweStatus = DALSALINConstant.BeweStatus.InBearbeitung;
                     }
-                    else if (item.Status == 1)
+                    else if (item.Status == (int)DALSALINConstant.BeweStatus.Freigegeben)
                     {
                         beweStatus = DALSALINConstant.BeweStatus.Freigegeben;
 					}
-                    else if (item.Status == 2)
+                    else if (item.Status == (int)DALSALINConstant.BeweStatus.Abgeholt)
                     {
                         beweStatus = DALSALINConstant.BeweStatus.Abgeholt;
                     }
-                    else if (item.Status == 3)
+                    else if (item.Status == (int)DALSALINConstant.BeweStatus.Eingelesen)
                     {
                         beweStatus = DALSALINConstant.BeweStatus.Eingelesen;
                     }
