@@ -125,7 +125,7 @@ public class KopfOptions : MonoBehaviour{
             {
                 if (m_bewe_id == "BEST")
                 {
-                    if (BewegungView.Instance.GetBeweKopf().Status != 0){
+                    if (BewegungView.Instance.GetBeweKopf().Status != (int)DALSALINConstant.BeweStatus.InBearbeitung){
                         Utils.ShowMeldung("Löschen der Bestellung nicht möglich!", "Die Bestellung ist schon freigegeben und kann daher nicht mehr gelöscht werden!", true);
                     }
                     else{
@@ -133,7 +133,7 @@ public class KopfOptions : MonoBehaviour{
                     }
                 }else if (m_bewe_id == "RET")
                 {
-                    if (BewegungView.Instance.GetBeweKopf().Status != 0)
+                    if (BewegungView.Instance.GetBeweKopf().Status != (int)DALSALINConstant.BeweStatus.InBearbeitung)
                     {
                         Utils.ShowMeldung("Löschen der Retour nicht möglich!", "Die Retoure ist schon freigegeben und kann daher nicht mehr gelöscht werden!", true);
                     }
