@@ -338,10 +338,7 @@ public class MainMenuView : MonoBehaviour
             yield return uwr.SendWebRequest();
             if (uwr.result == UnityWebRequest.Result.Success)
             {
-                Texture2D temp = DownloadHandlerTexture.GetContent(uwr);
-
-
-                MandantBild.texture = temp;
+                MandantBild.texture = DownloadHandlerTexture.GetContent(uwr);
                 // If either logo dimension is 0, the default layout is kept.
                 if (DALSALINConstant.CurrentKunde.LogoWidth != 0 && DALSALINConstant.CurrentKunde.LogoHeight != 0)
                 {
