@@ -350,13 +350,13 @@ public class MainMenuView : MonoBehaviour
                     if (DALSALINConstant.CurrentKunde.LogoWidth > Screen.safeArea.width)
                     {
                         TextWidth = (int)(PanelSafeArea.GetComponent<RectTransform>().rect.width - 120);
-                        float ratio = (float)TextWidth / (float)DALSALINConstant.CurrentKunde.LogoWidth;
+                        float ratio = (float)TextWidth / DALSALINConstant.CurrentKunde.LogoWidth;
                         TextHeight = (int)(TextHeight * ratio);
                     }
                     // The height is capped at 700. An 800x1400 logo becomes 400x700.
                     if (TextHeight > 700)
                     {
-                        float ratio = 700f / (float)TextHeight;
+                        float ratio = 700f / TextHeight;
                         TextHeight = 700;
                         TextWidth = (int)(TextWidth * ratio);
                     }
