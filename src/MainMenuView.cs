@@ -342,29 +342,29 @@ public class MainMenuView : MonoBehaviour
                 // If either logo dimension is 0, the default layout is kept.
                 if (DALSALINConstant.CurrentKunde.LogoWidth != 0 && DALSALINConstant.CurrentKunde.LogoHeight != 0)
                 {
-                    int TextWidth = DALSALINConstant.CurrentKunde.LogoWidth;
-                    int TextHeight = DALSALINConstant.CurrentKunde.LogoHeight;
+                    int logoWidth = DALSALINConstant.CurrentKunde.LogoWidth;
+                    int logoHeight = DALSALINConstant.CurrentKunde.LogoHeight;
                     // A logo wider than the safe area is scaled to the panel width minus 120,
                     // keeping its aspect ratio. For example, a 1200x600 logo in a 1080-wide panel
                     // becomes 960x480.
                     if (DALSALINConstant.CurrentKunde.LogoWidth > Screen.safeArea.width)
                     {
-                        TextWidth = (int)(PanelSafeArea.GetComponent<RectTransform>().rect.width - 120);
-                        float ratio = (float)TextWidth / DALSALINConstant.CurrentKunde.LogoWidth;
-                        TextHeight = (int)(TextHeight * ratio);
+                        logoWidth = (int)(PanelSafeArea.GetComponent<RectTransform>().rect.width - 120);
+                        float ratio = (float)logoWidth / DALSALINConstant.CurrentKunde.LogoWidth;
+                        logoHeight = (int)(logoHeight * ratio);
                     }
                     // The height is capped at 700. An 800x1400 logo becomes 400x700.
-                    if (TextHeight > 700)
+                    if (logoHeight > 700)
                     {
-                        float ratio = 700f / TextHeight;
-                        TextHeight = 700;
-                        TextWidth = (int)(TextWidth * ratio);
+                        float ratio = 700f / logoHeight;
+                        logoHeight = 700;
+                        logoWidth = (int)(logoWidth * ratio);
                     }
-                    MandantBild.GetComponent<RectTransform>().sizeDelta = new Vector2(TextWidth, TextHeight);
+                    MandantBild.GetComponent<RectTransform>().sizeDelta = new Vector2(logoWidth, logoHeight);
                     // The scroll panel starts 50 below the logo. Its height is the safe-area
                     // height minus the logo height minus 290.
-                    PanelScroll.GetComponent<RectTransform>().anchoredPosition = new Vector2(PanelScroll.GetComponent<RectTransform>().anchoredPosition.x, MandantBild.GetComponent<RectTransform>().anchoredPosition.y - TextHeight - 50);
-                    PanelScroll.GetComponent<RectTransform>().sizeDelta = new Vector2(PanelScroll.GetComponent<RectTransform>().sizeDelta.x, PanelSafeArea.GetComponent<RectTransform>().rect.height - TextHeight - 290);
+                    PanelScroll.GetComponent<RectTransform>().anchoredPosition = new Vector2(PanelScroll.GetComponent<RectTransform>().anchoredPosition.x, MandantBild.GetComponent<RectTransform>().anchoredPosition.y - logoHeight - 50);
+                    PanelScroll.GetComponent<RectTransform>().sizeDelta = new Vector2(PanelScroll.GetComponent<RectTransform>().sizeDelta.x, PanelSafeArea.GetComponent<RectTransform>().rect.height - logoHeight - 290);
 
                 }
             }
