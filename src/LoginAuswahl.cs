@@ -23,9 +23,9 @@ public class LoginAuswahl : MonoBehaviour
         m_index = 0;
         m_list = new List<GameObject>();
 
-        foreach (LocalLogin l_kompID in DALSALINConstant.AlleLocalLogin.OrderBy(x=> x.Name))
+        foreach (LocalLogin l_login in DALSALINConstant.AlleLocalLogin.OrderBy(x=> x.Name))
         {
-            CreateContent(Utils.Decrypt(l_kompID.User), l_kompID.Name, Utils.Decrypt(l_kompID.Pwd));
+            CreateContent(Utils.Decrypt(l_login.User), l_login.Name, Utils.Decrypt(l_login.Pwd));
         }
 
     }
