@@ -99,13 +99,11 @@ public class LoginAuswahl : MonoBehaviour
             {
                 if (!m_list[m_selected_index].GetComponent<LoginAuswahlHolder>().Button.GetComponent<SwipeToDelete>().HasSwipped())
                 {
-                    Color l_c = DALSALINConstant.PopupColor;
-                    m_list[m_selected_index].GetComponent<LoginAuswahlHolder>().Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = l_c;
+                    m_list[m_selected_index].GetComponent<LoginAuswahlHolder>().Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.PopupColor;
                 }
             }
 
-            Color l_clicked = DALSALINConstant.HoverPrimaryColor;
-            p_bt.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = l_clicked;
+            p_bt.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.HoverPrimaryColor;
             m_selected_index = itemIndex;
         }
     }
