@@ -80,13 +80,13 @@ public class PosOptions : MonoBehaviour
         DALSALINConstant.BestFavoriteKopie = false;
         DALSALINConstant.FavoriteRenameID = FavoriteKopfID;
         DALSALINConstant.FavoriteKopie = false;
-        var itemAddedPopup = UIPopupManager.GetPopup("NewFavorite");
-        itemAddedPopup.Data.SetLabelsTexts(
+        var l_popup = UIPopupManager.GetPopup("NewFavorite");
+        l_popup.Data.SetLabelsTexts(
             $"Favoritenliste {FavoriteKopfBez} Umbenennen",
             "Geben Sie bitte einen neuen Namen für die Favoritenliste ein.");
-        itemAddedPopup.Data.SetButtonsLabels(
+        l_popup.Data.SetButtonsLabels(
             "Umbenennen");
-        itemAddedPopup.Show();
+        l_popup.Show();
     }
 
     public void KopieFavoriteClick()
@@ -95,10 +95,10 @@ public class PosOptions : MonoBehaviour
         DALSALINConstant.BestFavoriteKopie = false;
         DALSALINConstant.FavoriteRenameID = FavoriteKopfID;
         DALSALINConstant.FavoriteKopie = true;
-        var itemAddedPopup = UIPopupManager.GetPopup("NewFavorite");
-        itemAddedPopup.Data.SetLabelsTexts(
+        var l_popup = UIPopupManager.GetPopup("NewFavorite");
+        l_popup.Data.SetLabelsTexts(
             $"Favoritenliste {FavoriteKopfBez} als neue Kopie erstellen.",
             "Geben Sie bitte einen neuen Namen für die Favoritenliste ein.");
-        itemAddedPopup.Show();
+        l_popup.Show();
     }
 }
