@@ -40,7 +40,7 @@ public class DatePickerController : MonoBehaviour
         DatePickerCreator.Instance.init(this,p_datum, p_bewe_id);
         popup.Show();
     }
-    public void showPopup(UIButton p_datum)
+    public void showPopup(UIButton p_datumButton)
     {
         if (Screen.safeArea.width > 840)
         {
@@ -51,7 +51,7 @@ public class DatePickerController : MonoBehaviour
             popup = UIPopup.GetPopup("DatePicker_100");
         }
         popup.HideOnBackButton = true;
-        DatePickerCreator.Instance.init(this,p_datum.TextMeshProLabel.text == null ? "" : p_datum.TextMeshProLabel.text,"");
+        DatePickerCreator.Instance.init(this,p_datumButton.TextMeshProLabel.text == null ? "" : p_datumButton.TextMeshProLabel.text,"");
         popup.Show();
     }
 
