@@ -292,9 +292,6 @@ public class FavoritePosView : MonoBehaviour
                             Utils.AskMeldung("Menge übernehmen", string.Format("Sie haben die Menge von Artikel {0} auf Menge {1} geändert. Wollen Sie die Menge übernehmen?", m_list[p_i].Art.Id, m_list[p_i].ContentPanel.GetComponent<ContentFavoritePosHolder>().Input.Text), "Ja", "Nein");
                         }
 
-                        Color pc = DALSALINConstant.PrimaryColor;
-                        Color pt = DALSALINConstant.PrimaryTextColor;
-                        
                         m_list[p_i].Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
                         m_list[p_i].Button.GetComponent<SwipeToDelete>().Panel2.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
                         m_list[p_i].ContentPanel.GetComponent<ContentFavoritePosHolder>().setTextColor(DALSALINConstant.PrimaryTextColor);
@@ -318,8 +315,6 @@ public class FavoritePosView : MonoBehaviour
             {
                 if ((int)p_panel.GetComponent<RectTransform>().rect.height == (int)m_close_height)
                 {
-                    Color hpc = DALSALINConstant.HoverPrimaryColor;
-                    Color ptc = DALSALINConstant.PrimaryButtonColor; 
                     p_panel.GetComponent<ContentFavoritePosHolder>().Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.HoverPrimaryColor ;
                     p_panel.GetComponent<ContentFavoritePosHolder>().Button.GetComponent<SwipeToDelete>().Panel2.GetComponent<Image>().color = DALSALINConstant.HoverPrimaryColor;
                     p_panel.GetComponent<ContentFavoritePosHolder>().setTextColor(DALSALINConstant.PrimaryButtonColor);
@@ -342,8 +337,6 @@ public class FavoritePosView : MonoBehaviour
                 else
                 {
                     
-                    Color hpc = DALSALINConstant.HoverPrimaryColor;
-                    Color ptc = DALSALINConstant.PrimaryButtonColor;
                     p_panel.GetComponent<ContentFavoritePosHolder>().Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.HoverPrimaryColor;
                     p_panel.GetComponent<ContentFavoritePosHolder>().Button.GetComponent<SwipeToDelete>().Panel2.GetComponent<Image>().color = DALSALINConstant.HoverPrimaryColor;
                     p_panel.GetComponent<ContentFavoritePosHolder>().setTextColor(DALSALINConstant.PrimaryButtonColor);
@@ -401,8 +394,6 @@ public class FavoritePosView : MonoBehaviour
                 }
             }
 
-            Color spc = DALSALINConstant.PrimaryColor;
-            Color spt = DALSALINConstant.PrimaryTextColor;
             p_older.GetComponent<ContentFavoritePosHolder>().Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
             p_older.GetComponent<ContentFavoritePosHolder>().Button.GetComponent<SwipeToDelete>().Panel2.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
             p_older.GetComponent<ContentFavoritePosHolder>().setTextColor(DALSALINConstant.PrimaryTextColor);
@@ -524,7 +515,6 @@ public class FavoritePosView : MonoBehaviour
         foreach (FFMengePos work in m_listPos.Where(f => f.ID == m_list[p_index].PosId))
         {
             m_undo_pos = work;
-            decimal mx = Utils.DecimalParse(work.Menge);
             List<FFMengePos> workPos = m_listPos.ToList();
             workPos.Remove(work);
             m_listPos = workPos.OrderBy<FFMengePos, string>(x => x.ArtBez);
@@ -620,8 +610,6 @@ public class FavoritePosView : MonoBehaviour
             if (p_i < m_index_dummy)
             {
                 m_list[p_i].ContentPanel.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, m_close_height);
-                Color c1 = DALSALINConstant.PrimaryColor;
-                Color c2 = DALSALINConstant.PrimaryTextColor;
                 m_list[p_i].Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
                 m_list[p_i].Button.GetComponent<SwipeToDelete>().Panel2.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
                 m_list[p_i].ContentPanel.GetComponent<ContentFavoritePosHolder>().setTextColor(DALSALINConstant.PrimaryTextColor);
