@@ -278,24 +278,24 @@ public class FavoritePosView : MonoBehaviour
     public void doCloseAllButCurrent(int p_itemIndex)
     {
 
-        for (int p_i = 0; p_i < m_list.Count; p_i++)
+        for (int i = 0; i < m_list.Count; i++)
         {
-            if (p_i != p_itemIndex)
+            if (i != p_itemIndex)
             {
-                if (p_i < m_index_dummy)
+                if (i < m_index_dummy)
                 {
-                    if ((int)m_list[p_i].ContentPanel.GetComponent<RectTransform>().rect.height != (int)m_close_height)
+                    if ((int)m_list[i].ContentPanel.GetComponent<RectTransform>().rect.height != (int)m_close_height)
                     {                
-                        if (Utils.DecimalParse(m_list[p_i].MengeField.text) != Utils.DecimalParse(m_list[p_i].ContentPanel.GetComponent<ContentFavoritePosHolder>().Input.Text))
+                        if (Utils.DecimalParse(m_list[i].MengeField.text) != Utils.DecimalParse(m_list[i].ContentPanel.GetComponent<ContentFavoritePosHolder>().Input.Text))
                         {
-                            m_askMengeIndex = p_i;
-                            Utils.AskMeldung("Menge übernehmen", string.Format("Sie haben die Menge von Artikel {0} auf Menge {1} geändert. Wollen Sie die Menge übernehmen?", m_list[p_i].Art.Id, m_list[p_i].ContentPanel.GetComponent<ContentFavoritePosHolder>().Input.Text), "Ja", "Nein");
+                            m_askMengeIndex = i;
+                            Utils.AskMeldung("Menge übernehmen", string.Format("Sie haben die Menge von Artikel {0} auf Menge {1} geändert. Wollen Sie die Menge übernehmen?", m_list[i].Art.Id, m_list[i].ContentPanel.GetComponent<ContentFavoritePosHolder>().Input.Text), "Ja", "Nein");
                         }
 
-                        m_list[p_i].Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
-                        m_list[p_i].Button.GetComponent<SwipeToDelete>().Panel2.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
-                        m_list[p_i].ContentPanel.GetComponent<ContentFavoritePosHolder>().setTextColor(DALSALINConstant.PrimaryTextColor);
-                        m_list[p_i].ContentPanel.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, m_close_height);
+                        m_list[i].Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
+                        m_list[i].Button.GetComponent<SwipeToDelete>().Panel2.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
+                        m_list[i].ContentPanel.GetComponent<ContentFavoritePosHolder>().setTextColor(DALSALINConstant.PrimaryTextColor);
+                        m_list[i].ContentPanel.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, m_close_height);
                     }
                 }
             }
@@ -352,20 +352,20 @@ public class FavoritePosView : MonoBehaviour
     /// of it. For example, with unit 6, 12 is accepted and 10 is rejected. On rejection the row
     /// stays open and Update refocuses the input.
     /// </summary>
-    void BestellClicked(int p_art_id, ContentFavoritePosHolder p_older, AdvancedInputField p_input)
+    void BestellClicked(int p_art_id, ContentFavoritePosHolder p_holder, AdvancedInputField p_input)
     {
         bool gooon = true;
 
         if (DALSALINConstant.CurrentUser.KzInLiefereinheit)
         {
-            if (p_older.getVersandeinheit() != 0m)
+            if (p_holder.getVersandeinheit() != 0m)
             {
-                if (Utils.DecimalParse(p_input.Text) % p_older.getVersandeinheit() != 0m)
+                if (Utils.DecimalParse(p_input.Text) % p_holder.getVersandeinheit() != 0m)
                 {
                     gooon = false;
                     DALSALINConstant.CurrentMeldButton = 0;
                     m_goInputField = p_input;
-                    Utils.ShowMeldung("Falsche Liefereinheit (LE)!", $"Der Artikel darf nur in Einheiten von {Utils.FormatNumber(p_older.getVersandeinheit())} Stück bestellt werden.", true);
+                    Utils.ShowMeldung("Falsche Liefereinheit (LE)!", $"Der Artikel darf nur in Einheiten von {Utils.FormatNumber(p_holder.getVersandeinheit())} Stück bestellt werden.", true);
                 }
             }
 
@@ -394,12 +394,12 @@ public class FavoritePosView : MonoBehaviour
                 }
             }
 
-            p_older.GetComponent<ContentFavoritePosHolder>().Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
-            p_older.GetComponent<ContentFavoritePosHolder>().Button.GetComponent<SwipeToDelete>().Panel2.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
-            p_older.GetComponent<ContentFavoritePosHolder>().setTextColor(DALSALINConstant.PrimaryTextColor);
-            p_older.setMenge();
-            p_older.GetComponent<ContentFavoritePosHolder>().ContentPanel.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, m_close_height);
-            p_older.GetComponent<ContentFavoritePosHolder>().InputPanel.gameObject.SetActive(false);
+            p_holder.GetComponent<ContentFavoritePosHolder>().Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
+            p_holder.GetComponent<ContentFavoritePosHolder>().Button.GetComponent<SwipeToDelete>().Panel2.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
+            p_holder.GetComponent<ContentFavoritePosHolder>().setTextColor(DALSALINConstant.PrimaryTextColor);
+            p_holder.setMenge();
+            p_holder.GetComponent<ContentFavoritePosHolder>().ContentPanel.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, m_close_height);
+            p_holder.GetComponent<ContentFavoritePosHolder>().InputPanel.gameObject.SetActive(false);
         } 
     }
 
@@ -605,14 +605,14 @@ public class FavoritePosView : MonoBehaviour
     /// </summary>
     void ItemDummyClicked(int p_itemIndex, GameObject p_panel)
     {
-        for (int p_i = 0; p_i < m_list.Count; p_i++)
+        for (int i = 0; i < m_list.Count; i++)
         {
-            if (p_i < m_index_dummy)
+            if (i < m_index_dummy)
             {
-                m_list[p_i].ContentPanel.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, m_close_height);
-                m_list[p_i].Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
-                m_list[p_i].Button.GetComponent<SwipeToDelete>().Panel2.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
-                m_list[p_i].ContentPanel.GetComponent<ContentFavoritePosHolder>().setTextColor(DALSALINConstant.PrimaryTextColor);
+                m_list[i].ContentPanel.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, m_close_height);
+                m_list[i].Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
+                m_list[i].Button.GetComponent<SwipeToDelete>().Panel2.GetComponent<Image>().color = DALSALINConstant.PrimaryColor;
+                m_list[i].ContentPanel.GetComponent<ContentFavoritePosHolder>().setTextColor(DALSALINConstant.PrimaryTextColor);
             }
         }
     }
@@ -626,9 +626,9 @@ public class FavoritePosView : MonoBehaviour
     public void ChildKiller()
     {
         m_index = 0;
-        foreach (Transform n in ContentList)
+        foreach (Transform child in ContentList)
         {
-            GameObject.Destroy(n.gameObject);
+            GameObject.Destroy(child.gameObject);
         }
 
         m_list = new List<ArtikelContent>();
@@ -646,14 +646,14 @@ public class FavoritePosView : MonoBehaviour
         {
             DbManager.Instance.SaveFavoritePos(m_listPos.ToList<FFMengePos>());
 
-            decimal x = 0m;
+            decimal gesamtmenge = 0m;
 
             foreach (FFMengePos work in m_listPos)
             {
-                x += work.Menge;
+                gesamtmenge += work.Menge;
             }
 
-            m_kopf.Gesamtmenge = x;
+            m_kopf.Gesamtmenge = gesamtmenge;
 
             DbManager.Instance.SaveFavoriteKopf(m_kopf);
         }
