@@ -137,14 +137,14 @@ public class FavoriteGesamtView : MonoBehaviour
         /// <summary>
         /// menge
         /// </summary>
-        decimal m_menge;
+        decimal l_menge;
         /// <summary>
         /// wert
         /// </summary>
-        decimal m_wert;
+        decimal l_wert;
 
-        m_menge = 0;
-        m_wert = 0;
+        l_menge = 0;
+        l_wert = 0;
         foreach (FFMengePos l_pos in m_listPos)
         {
             var l_artList = DALSALINConstant.AlleSortedArtikel.Where(x => x.Id == l_pos.ArtID);
@@ -157,8 +157,8 @@ public class FavoriteGesamtView : MonoBehaviour
                     {
                         m_list_grp[j].Anzahl += Utils.DecimalParse(l_pos.Menge);
                         m_list_grp[j].Wert += Utils.DecimalParse(l_pos.Menge) * l_art.Preis;
-                        m_menge += Utils.DecimalParse(l_pos.Menge);
-                        m_wert += Utils.DecimalParse(l_pos.Menge) * l_art.Preis;
+                        l_menge += Utils.DecimalParse(l_pos.Menge);
+                        l_wert += Utils.DecimalParse(l_pos.Menge) * l_art.Preis;
                         l_found = true;
                         break;
                     }
@@ -169,8 +169,8 @@ public class FavoriteGesamtView : MonoBehaviour
                     l_obj.Id = l_art.GrpID;
                     l_obj.Anzahl = Utils.DecimalParse(l_pos.Menge);
                     l_obj.Wert = Utils.DecimalParse(l_pos.Menge) * l_art.Preis;
-                    m_menge += l_obj.Anzahl;
-                    m_wert += l_obj.Wert;
+                    l_menge += l_obj.Anzahl;
+                    l_wert += l_obj.Wert;
                     l_obj.Title = l_art.GrpBez;
                     m_list_grp.Add(l_obj);
                 }
@@ -183,11 +183,11 @@ public class FavoriteGesamtView : MonoBehaviour
             }
         }
 
-        Info.text = "Gesamtmenge: " + Utils.FormatNumber(m_menge);
+        Info.text = "Gesamtmenge: " + Utils.FormatNumber(l_menge);
 
         if (DALSALINConstant.CurrentUser.KzPreisAnzeigen)
         {
-            Info.text += "  Gesamtwert: " + m_wert.ToString(DALSALINConstant.PreisFormat) + DALSALINConstant.CurrentUser.Waer_Kurz;
+            Info.text += "  Gesamtwert: " + l_wert.ToString(DALSALINConstant.PreisFormat) + DALSALINConstant.CurrentUser.Waer_Kurz;
         }
 
 
