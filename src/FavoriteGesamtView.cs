@@ -297,11 +297,11 @@ public class FavoriteGesamtView : MonoBehaviour
         m_allExpand = !m_allExpand;
         if (m_allExpand)
         {
-            ExpandButton.image.sprite = Resources.Load<Sprite>("expand") as Sprite;
+            ExpandButton.image.sprite = Resources.Load<Sprite>("expand");
         }
         else
         {
-            ExpandButton.image.sprite = Resources.Load<Sprite>("close_expand") as Sprite;
+            ExpandButton.image.sprite = Resources.Load<Sprite>("close_expand");
         }
 
         OpenCloseAll(m_allExpand);
