@@ -96,12 +96,10 @@ public class FavoriteAuswahl : MonoBehaviour
         {
             if (m_selected_index != -1)
             {
-                Color l_c = DALSALINConstant.PopupColor;
-                m_list[m_selected_index].GetComponent<ContentFavoriteKopfHolder>().Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = l_c;
+                m_list[m_selected_index].GetComponent<ContentFavoriteKopfHolder>().Button.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.PopupColor;
             }
 
-            Color l_clicked = DALSALINConstant.HoverPrimaryColor;
-            p_bt.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = l_clicked;
+            p_bt.GetComponent<SwipeToDelete>().Panel.GetComponent<Image>().color = DALSALINConstant.HoverPrimaryColor;
             m_selected_index = itemIndex;
         }
     }
